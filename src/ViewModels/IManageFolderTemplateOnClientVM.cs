@@ -1,0 +1,32 @@
+using Cyvevia.Base.Services.DialogService.DialogProvider;
+using Cyvevia.Base.Services.DialogService.DialogProvider.ShowDialogDefault;
+using Cyvevia.Bureau.Base.ExtendedBase;
+using Cyvevia.Bureau.Base.Services.SetupConfiguration;
+using Cyvevia.Bureau.Constants;
+using Cyvevia.Bureau.Data;
+using Cyvevia.Bureau.Data.Entities.Impl;
+using Cyvevia.Bureau.Data.Entities.Impl.Extend;
+using Cyvevia.Bureau.DBQueries;
+using Cyvevia.Bureau.ViewModels.Impl.DocumentManagerViewModels;
+using System.Diagnostics.CodeAnalysis;
+using System.Windows;
+using System.Windows.Threading;
+using DevExpress.Xpf.Core;
+
+namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels
+{
+    /// <summary>
+    /// Contract for the dialog that manages the folder template of one client; SaveClicked tells
+    /// the caller whether to apply the result.
+    /// </summary>
+    [ExcludeFromCodeCoverage]
+    public interface IManageFolderTemplateOnClientVM
+        : ISaveCancelCommands, ICanRequestClose
+    {
+        bool SaveClicked { get; set; }
+        /// <summary>
+        /// Identifies the client whose folder template is being managed.
+        /// </summary>
+        int ClientId { get; set; }
+    }
+}
