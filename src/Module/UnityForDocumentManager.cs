@@ -21,7 +21,7 @@ using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.OutlookInteraction.Vie
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.OutlookInteraction.ViewModels.Impl;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Module
 {

@@ -8,7 +8,7 @@ using Cyvevia.Base.Services.DialogService.DialogProvider.ShowDialogDefault;
 using Cyvevia.Bureau.Services;
 using Cyvevia.Bureau.Factory_WIP;
 using Cyvevia.Bureau.Controller;
-using Microsoft.Practices.Unity;
+using Unity;
 using Cyvevia.Bureau.DocumentManager.Controller;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;

@@ -7,7 +7,7 @@ using Cyvevia.Bureau.Services;
 using Cyvevia.Bureau.Ui;
 using Cyvevia.Bureau.ViewComponents.DynamicObjectList;
 using Cyvevia.Bureau.ViewModels.Impl.DocumentManagerViewModels;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Win32;
 using System.Collections.Generic;
 using Cyvevia.Bureau.Controller;

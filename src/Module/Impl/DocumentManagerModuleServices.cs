@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Microsoft.Practices.Unity;
+using Unity;
 using Cyvevia.Bureau.Base.Enums;
 using Cyvevia.Bureau.Base.Services.Authorization;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;

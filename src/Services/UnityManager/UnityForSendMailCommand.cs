@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Services.UnityManager

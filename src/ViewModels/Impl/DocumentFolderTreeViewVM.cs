@@ -16,7 +16,7 @@ using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Services;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Services.Impl;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Views;
 using Cyvevia.Bureau.Modules.VersionManagerModule.Source.Services.Impl;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Runtime.CompilerServices;
 using DMMegaMenuView = Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Views.MegaMenu.DMMegaMenuView;

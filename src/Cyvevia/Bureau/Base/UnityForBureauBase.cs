@@ -1,0 +1,16 @@
+using System;
+using Cyvevia.Bureau.Base.Services.Impl;
+using Unity;
+
+namespace Cyvevia.Bureau.Base
+{
+    /// <summary>
+    /// The registrations of the bureau's base framework.
+    /// </summary>
+    public static class UnityForBureauBase
+    {
+        public static UnityManager Mgr = new UnityManager((Action<IUnityContainer>) (container =>
+        {
+        }));
+    }
+}
