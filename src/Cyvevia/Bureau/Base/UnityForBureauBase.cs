@@ -1,5 +1,8 @@
 using System;
+using Cyvevia.Bureau.Base.Interfaces;
 using Cyvevia.Bureau.Base.Services.Impl;
+using Cyvevia.Bureau.Base.Services.SetupConfiguration;
+using Cyvevia.Bureau.Base.Services.SetupConfiguration.Impl;
 using Unity;
 
 namespace Cyvevia.Bureau.Base
@@ -11,6 +14,8 @@ namespace Cyvevia.Bureau.Base
     {
         public static UnityManager Mgr = new UnityManager((Action<IUnityContainer>) (container =>
         {
+            container.RegisterType<ISetupConfigurator, SetupConfigurator>();
+            container.RegisterSingleton<ICancelable, Cancelable>("ClientCancelableNamedRegistrations");
         }));
     }
 }
