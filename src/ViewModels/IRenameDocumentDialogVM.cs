@@ -4,7 +4,7 @@ using Cyvevia.Bureau.Data;
 using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.ViewModels.Impl.DocumentManagerViewModels;
 using Cyvevia.Base.Services.DialogService.DialogProvider;
-using Cyvevia.Base.Services.DialogService.DialogProvider.ShowDialogDefault;
+using static Cyvevia.Base.Services.DialogService.DialogProvider.ShowDialogDefault;
 using Cyvevia.Bureau.Services;
 using Cyvevia.Bureau.Factory_WIP;
 using Cyvevia.Bureau.Controller;

@@ -12,6 +12,7 @@ using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
 using Cyvevia.Base.Services.DialogService;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Facades;
+using DialogService = Cyvevia.Base.Services.DialogService;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Services
 {

@@ -10,6 +10,7 @@ using Cyvevia.Base.Services;
 using Cyvevia.Base.Services.DialogService;
 using Word = Microsoft.Office.Interop.Word;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
+using DialogService = Cyvevia.Base.Services.DialogService;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Module.Impl
 {

@@ -9,7 +9,7 @@ using System.Windows.Input;
 using log4net;
 using Cyvevia.Base.Services;
 using Cyvevia.Base.Services.DialogService;
-using Cyvevia.Base.Services.DialogService.DialogProvider.MessageBox;
+using static Cyvevia.Base.Services.DialogService.DialogProvider.MessageBox;
 using Cyvevia.Bureau.Base;
 using Cyvevia.Bureau.Base.Properties;
 using Cyvevia.Bureau.Base.Services;
@@ -28,6 +28,7 @@ using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Facades;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl;
 using Cyvevia.Bureau.Modules.VersionManagerModule.Source.Services.Impl;
+using DialogProvider = Cyvevia.Base.Services.DialogService.DialogProvider;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
 {

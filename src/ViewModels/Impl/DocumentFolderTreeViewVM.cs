@@ -36,6 +36,7 @@ using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Utilities;
 using System.Collections.ObjectModel;
 using Cyvevia.Bureau.Base.SharedEntities;
 using Cyvevia.Bureau.Base.Services.Authorization.Constants;
+using DialogProvider = Cyvevia.Base.Services.DialogService.DialogProvider;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
 {

@@ -57,6 +57,7 @@ using MessageBox = System.Windows.MessageBox;
 using Size = System.Windows.Size;
 using System.Windows.Input;
 using F = Cyvevia.Bureau.Base.Properties.ResourcesBureauBase;
+using DialogProvider = Cyvevia.Base.Services.DialogService.DialogProvider;
 
 /// <summary>
 /// View model behind a client's document tab. It keeps the current folder node, the selection, a

@@ -8,7 +8,7 @@ using System.Windows;
 using System.Windows.Input;
 
 using Cyvevia.Base.Services.DialogService.DialogProvider;
-using Cyvevia.Base.Services.DialogService.DialogProvider.ShowDialogDefault;
+using static Cyvevia.Base.Services.DialogService.DialogProvider.ShowDialogDefault;
 
 using Cyvevia.Bureau.Base.Modules.DocumentModule.Model;
 using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Services;

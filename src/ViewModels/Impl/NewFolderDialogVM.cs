@@ -14,6 +14,7 @@ using Cyvevia.Base.Framework.Validation.Forms;
 using Cyvevia.Bureau.Base.Services.Impl;
 using Cyvevia.Base.Services.DialogService;
 using Cyvevia.Bureau.Base.Services;
+using DialogProvider = Cyvevia.Base.Services.DialogService.DialogProvider;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
 {

@@ -12,6 +12,7 @@ using System.Runtime.CompilerServices;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using log4net;
 using Microsoft.Office.Interop.Word;
+using DialogProvider = Cyvevia.Base.Services.DialogService.DialogProvider;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
 {

@@ -16,6 +16,7 @@ using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl;
 using Cyvevia.MultiTenancy.Base;
 using Cyvevia.MultiTenancy.Infrastructure;
+using DialogProvider = Cyvevia.Base.Services.DialogService.DialogProvider;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks.Impl
 {

@@ -5,7 +5,7 @@ using log4net;
 using Cyvevia.Base.Services;
 using Cyvevia.Base.Services.DialogService;
 using Cyvevia.Base.Services.DialogService.DialogProvider;
-using Cyvevia.Base.Services.DialogService.DialogProvider.MessageBox;
+using static Cyvevia.Base.Services.DialogService.DialogProvider.MessageBox;
 using Cyvevia.Bureau.Base.Helper;
 using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Services;
 using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Tasks.Impl;
@@ -22,6 +22,7 @@ using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
 using Cyvevia.MultiTenancy.Base;
 using Cyvevia.Utils;
 using static Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Tasks.Impl.ValidateFolderOrFileNameTask;
+using DialogProvider = Cyvevia.Base.Services.DialogService.DialogProvider;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks.Impl
 {

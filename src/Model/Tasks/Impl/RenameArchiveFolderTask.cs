@@ -7,6 +7,7 @@ using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Views;
 using Cyvevia.MultiTenancy.Infrastructure;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
+using DialogProvider = Cyvevia.Base.Services.DialogService.DialogProvider;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks.Impl
 {
