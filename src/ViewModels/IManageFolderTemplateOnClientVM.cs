@@ -11,7 +11,6 @@ using Cyvevia.Bureau.ViewModels.Impl.DocumentManagerViewModels;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Threading;
-using DevExpress.Xpf.Core;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels
 {
