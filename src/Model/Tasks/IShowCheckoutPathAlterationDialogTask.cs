@@ -9,6 +9,6 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks
 		/// <summary>
 		/// Receives the caller's database context rather than creating its own.
 		/// </summary>
-		void Do(Data.Contexts.IBureauDbContext bureauDbContext);
+		void Do(Cyvevia.Bureau.Data.Contexts.IBureauDbContext bureauDbContext);
 	}
 }

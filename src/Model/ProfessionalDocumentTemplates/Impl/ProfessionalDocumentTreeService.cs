@@ -131,7 +131,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Professional
                 throw new ArgumentException("node");
             }
 
-            var folderPath = System.IO.Path.GetFullPath(System.IO.Path.Combine(Data.Services.SystemManager.RootFolderPathForDocumentManager, documentNode.Path));
+            var folderPath = System.IO.Path.GetFullPath(System.IO.Path.Combine(Cyvevia.Bureau.Data.Services.SystemManager.RootFolderPathForDocumentManager, documentNode.Path));
             var fileName = template.FileName + template.Extension;
 
             if (!Directory.Exists(folderPath))

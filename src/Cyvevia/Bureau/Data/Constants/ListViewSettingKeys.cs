@@ -1,0 +1,7 @@
+namespace Cyvevia.Bureau.Data.Constants
+{
+    public enum ListViewSettingKeys
+    {
+        LastUsedDocumentOrder
+    }
+}

@@ -1,0 +1,9 @@
+namespace Cyvevia.Bureau.Data.Entities.Impl
+{
+    public enum EmailRecipientTypeEnum
+    {
+        To,
+        Cc,
+        Bcc
+    }
+}
