@@ -36,7 +36,7 @@ namespace Cyvevia.Bureau.Data.Contexts.InMemory
         {
         }
 
-        private InMemoryDbSet<T> Set<T>() where T : class
+        public InMemoryDbSet<T> Set<T>() where T : class
         {
             if (!sets.TryGetValue(typeof(T), out var set))
             {
