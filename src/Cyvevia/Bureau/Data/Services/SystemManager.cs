@@ -24,6 +24,11 @@ namespace Cyvevia.Bureau.Data.Services
         /// </summary>
         public static string BureauMetaDataKeyName { get; set; } = Read(nameof(BureauMetaDataKeyName));
 
+        /// <summary>
+        /// The Torrorix document program (stubs/NjProgram stands in for it here).
+        /// </summary>
+        public static string NjProgramPath { get; set; } = Read(nameof(NjProgramPath));
+
         private static string Read(string key)
         {
             var value = ConfigurationManager.AppSettings[key];
