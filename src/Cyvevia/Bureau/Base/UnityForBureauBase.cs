@@ -1,5 +1,11 @@
 using System;
 using Cyvevia.Bureau.Base.Interfaces;
+using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Services;
+using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Services.Impl;
+using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Tasks;
+using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Tasks.Impl;
+using Cyvevia.Bureau.Base.OtherRelatedHelper;
+using Cyvevia.Bureau.Base.OtherRelatedHelper.Impl;
 using Cyvevia.Bureau.Base.Services.Impl;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration.Impl;
@@ -16,6 +22,10 @@ namespace Cyvevia.Bureau.Base
         {
             container.RegisterType<ISetupConfigurator, SetupConfigurator>();
             container.RegisterSingleton<ICancelable, Cancelable>("ClientCancelableNamedRegistrations");
+            container.RegisterType<INjFileService, NjFileService>();
+            container.RegisterType<IGetNjFileMetaData, GetNjFileMetaData>();
+            container.RegisterType<IOpenNewNjDokumentProgramTask, OpenNewNjDokumentProgramTask>();
+            container.RegisterType<IConvertPeriodDescriptionService, ConvertPeriodDescriptionService>();
         }));
     }
 }

@@ -16,11 +16,7 @@ using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Data.Services;
 using Cyvevia.Bureau.Data.Services.DbFacades;
 using Cyvevia.Bureau.Data.Services.Documents;
-using Cyvevia.Bureau.Data.Services.OutlookComponentSendService;
-using Cyvevia.Bureau.Data.Services.SqlServerOrServiceAgent;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
-using Cyvevia.MultiTenancy.Base;
-using Cyvevia.Utils;
 using static Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Tasks.Impl.ValidateFolderOrFileNameTask;
 using DialogProvider = Cyvevia.Base.Services.DialogService.DialogProvider;
 
