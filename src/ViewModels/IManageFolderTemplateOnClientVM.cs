@@ -1,5 +1,5 @@
 using Cyvevia.Base.Services.DialogService.DialogProvider;
-using Cyvevia.Base.Services.DialogService.DialogProvider.ShowDialogDefault;
+using static Cyvevia.Base.Services.DialogService.DialogProvider.ShowDialogDefault;
 using Cyvevia.Bureau.Base.ExtendedBase;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Constants;
@@ -11,7 +11,6 @@ using Cyvevia.Bureau.ViewModels.Impl.DocumentManagerViewModels;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Threading;
-using DevExpress.Xpf.Core;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels
 {
