@@ -26,7 +26,7 @@ namespace Cyvevia.Bureau.Data.Services.Documents
 
         /// <summary>
         /// Whether the folder, or one below it, holds visible files that are no document's file or
-        /// backup.
+        /// backup; if so, they are listed in a message.
         /// </summary>
         bool CheckAndShowIfFolderContainsOrphanedFiles(string nodeRelativePath);
 

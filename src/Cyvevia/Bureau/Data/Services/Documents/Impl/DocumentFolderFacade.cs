@@ -1,10 +1,13 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Cyvevia.Base.Services.DialogService;
+using Cyvevia.Base.Services.DialogService.DialogProvider;
 using Cyvevia.Bureau.Base.Data.DbFacades.Impl;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Data.Contexts;
 using Cyvevia.Bureau.Data.Entities.Impl;
+using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
 
 namespace Cyvevia.Bureau.Data.Services.Documents.Impl
 {
@@ -69,8 +72,14 @@ namespace Cyvevia.Bureau.Data.Services.Documents.Impl
                 .Select(Normalized));
             var orphans = new DirectoryInfo(folder).GetFiles("*", SearchOption.AllDirectories)
                 .Where(x => !x.Attributes.HasFlag(FileAttributes.Hidden) && !known.Contains(Normalized(x.FullName)))
-                .Select(x => x.FullName)
+                .Select(x => x.FullName.Substring(folder.Length + 1))
                 .ToList();
+            if (orphans.Any())
+            {
+                MessageBox.Ok.Show(ResourcesDocumentManagerModule.Files_Exits_In_Folder_Therefore_It_Cannot_be_Deleted + "\n" + string.Join("\n", orphans),
+                    ResourcesDocumentManagerModule.Delete_Folder, DialogServiceIconEnum.Info, useAsync: false);
+            }
+
             return orphans.Any();
         }
 
