@@ -1,4 +1,3 @@
-using Cyvevia.Bureau.Base.ExtendedBase;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels

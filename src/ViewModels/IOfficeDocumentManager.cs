@@ -1,13 +1,6 @@
 using System.Windows.Forms;
 using log4net;
-using Cyvevia.Base.Utility;
-using Cyvevia.Bureau.Data.Impl;
-using Cyvevia.Bureau.Main.BureauAppViewModels;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl;
-using Cyvevia.Bureau.Services;
-using Cyvevia.Bureau.Utility;
-using Cyvevia.Bureau.ViewModels.Impl.DocumentManagerViewModels;
-using Germ = Cyvevia.Base.Language.Resources_Germ;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels
 {

@@ -1,14 +1,9 @@
-using Cyvevia.Base.Utility;
-using Cyvevia.Bureau.Base.ExtendedBase;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
-using Cyvevia.Bureau.Constants;
 using Cyvevia.Bureau.Data.Entities.Impl;
-using Cyvevia.Bureau.Data.Entities.Impl.Extend;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using GlobalConstants = Cyvevia.Bureau.Constants.GlobalConstants;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Impl
 {

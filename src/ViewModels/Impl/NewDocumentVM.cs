@@ -4,7 +4,6 @@ using System.Windows;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Data.Services;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
-using Cyvevia.Base.Framework.Validation.Forms;
 using Cyvevia.Bureau.Base.Services.Impl;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
