@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
 using Cyvevia.Bureau.Base.Services.Impl;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
@@ -60,34 +59,13 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
             get { return SelectedTemplatePath == null ? null : CurrentDocumentNodeB.Value.Extension; }
         }
 
-        /// <summary>
-        /// Puts each template under its folders below rootFolder; only folders that lead to a template
-        /// are in the tree. Refresh shows it.
-        /// </summary>
         public void InitializeTree(IEnumerable<string> documentPaths, string rootFolder)
         {
-            root = new OfficeDocumentTreeItem { FullPath = rootFolder, IsFolder = true };
-            foreach (var path in documentPaths)
-            {
-                var folder = root;
-                var relativeFolder = Path.GetDirectoryName(path).Substring(rootFolder.Length);
-                foreach (var name in relativeFolder.Split(new[] { '\\', '/' }, StringSplitOptions.RemoveEmptyEntries))
-                {
-                    var child = folder.Children.Find(x => x.IsFolder && x.FileName == name);
-                    if (child == null)
-                    {
-                        child = new OfficeDocumentTreeItem { FullPath = Path.Combine(folder.FullPath, name), IsFolder = true };
-                        folder.Children.Add(child);
-                    }
-                    folder = child;
-                }
-                folder.Children.Add(new OfficeDocumentTreeItem { FullPath = path });
-            }
+            root = OfficeDocumentTreeItem.FromPaths(documentPaths, rootFolder);
         }
 
         /// <summary>
-        /// A null searchString shows the tree; otherwise the templates whose name holds every word of
-        /// it, in any order and case ("tax 2 form" finds "Form_Tax_2").
+        /// A null searchString shows the tree; otherwise the flat list of the templates it finds.
         /// </summary>
         public void Refresh(string searchString = null)
         {
@@ -102,14 +80,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
                 return;
             }
 
-            var words = searchString.ToLower().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            var found = GetTemplates(root).Where(x => words.All(word => x.FileName.ToLower().Contains(word))).OrderBy(x => x.FileName);
-            FolderTreeViewItemsB.Value = new ObservableCollection<IOfficeDocumentTemplateTreeViewItemVM>(found.Select(x => CreateItem(x, null)));
-        }
-
-        private static IEnumerable<OfficeDocumentTreeItem> GetTemplates(OfficeDocumentTreeItem node)
-        {
-            return node.IsFolder ? node.Children.SelectMany(GetTemplates) : new[] { node };
+            FolderTreeViewItemsB.Value = new ObservableCollection<IOfficeDocumentTemplateTreeViewItemVM>(root.FindTemplates(searchString).Select(x => CreateItem(x, null)));
         }
 
         private static void CollectExpandedPaths(IEnumerable<IOfficeDocumentTemplateTreeViewItemVM> items, HashSet<string> expandedPaths)
