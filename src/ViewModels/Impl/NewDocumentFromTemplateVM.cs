@@ -14,9 +14,6 @@ using Cyvevia.Bureau.Base.Modules.DocumentModule.Model;
 using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Services;
 using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Services.Impl;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
-using Cyvevia.Bureau.Base.ViewModels.DocumentTreeView;
-using Cyvevia.Bureau.Base.IoC;
-using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Services.TreeView.Impl;
 using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Tasks;
 using Cyvevia.Bureau.Data.Contexts;
 using Cyvevia.Bureau.Data.Entities.Impl;
@@ -26,7 +23,6 @@ using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Impl;
 using Cyvevia.Bureau.Data.Services.DbFacades.Infrastructure;
 using Cyvevia.Bureau.Base;
 using Cyvevia.Bureau.Data.Constants;
-using Cyvevia.Bureau.Base.Extensions;
 
 using Point = System.Windows.Point;
 using CyveviaResources = Cyvevia.Bureau.Modules.DocumentManagerModule.Properties.ResourcesDocumentManagerModule;
