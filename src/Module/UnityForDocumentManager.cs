@@ -9,6 +9,7 @@ using Cyvevia.Bureau.Data.Services.DbFacades.Infrastructure;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Data.Impl;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Facades;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Facades.Impl;
+using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Impl;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.ProfessionalDocumentTemplates;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.ProfessionalDocumentTemplates.Impl;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Services;
