@@ -82,7 +82,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Facades.Impl
             {
                 if (!File.Exists(archivePath))
                     return CheckoutFacadeResultEnum.SafeFailure;
-                if (documentFacade.IsFileLocked(archivePath) || File.Exists(localPath) && documentFacade.IsFileLocked(localPath))
+                if (documentFacade.IsFileLocked(archivePath) || documentFacade.IsFileLocked(localPath))
                     return CheckoutFacadeResultEnum.FileIsLocked;
                 Directory.CreateDirectory(Path.GetDirectoryName(localPath));
                 File.Copy(archivePath, localPath, true);
@@ -118,7 +118,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Facades.Impl
             var localPath = GetLocalPath(document, alternatePath);
             if (!File.Exists(localPath))
                 return CheckoutFacadeResultEnum.SafeFailure;
-            if (documentFacade.IsFileLocked(localPath) || File.Exists(archivePath) && documentFacade.IsFileLocked(archivePath))
+            if (documentFacade.IsFileLocked(localPath) || documentFacade.IsFileLocked(archivePath))
                 return CheckoutFacadeResultEnum.FileIsLocked;
 
             try
