@@ -1,13 +1,8 @@
 using Cyvevia.Base.Services.DialogService.DialogProvider;
 using static Cyvevia.Base.Services.DialogService.DialogProvider.ShowDialogDefault;
-using Cyvevia.Bureau.Base.ExtendedBase;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
-using Cyvevia.Bureau.Constants;
 using Cyvevia.Bureau.Data;
 using Cyvevia.Bureau.Data.Entities.Impl;
-using Cyvevia.Bureau.Data.Entities.Impl.Extend;
-using Cyvevia.Bureau.DBQueries;
-using Cyvevia.Bureau.ViewModels.Impl.DocumentManagerViewModels;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Threading;

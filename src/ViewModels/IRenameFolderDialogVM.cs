@@ -1,10 +1,7 @@
 using Cyvevia.Base.Services.DialogService.DialogProvider;
 using static Cyvevia.Base.Services.DialogService.DialogProvider.ShowDialogDefault;
-using Cyvevia.Bureau.Base.ExtendedBase;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
-using Cyvevia.Bureau.Constants.DocumentManager;
 using Cyvevia.Bureau.Data.Entities.Impl;
-using Cyvevia.Bureau.ViewModels.Impl.DocumentManagerViewModels;
 using System.Windows;
 using System.Windows.Threading;
 

@@ -11,11 +11,8 @@ using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Tasks.Impl;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Data.Services.Documents;
-using Cyvevia.Bureau.Data.Services.SqlServerOrServiceAgent;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl;
-using Cyvevia.MultiTenancy.Base;
-using Cyvevia.MultiTenancy.Infrastructure;
 using DialogProvider = Cyvevia.Base.Services.DialogService.DialogProvider;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks.Impl

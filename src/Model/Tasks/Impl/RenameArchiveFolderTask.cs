@@ -5,7 +5,6 @@ using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Data.Services.Documents;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Views;
-using Cyvevia.MultiTenancy.Infrastructure;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
 using DialogProvider = Cyvevia.Base.Services.DialogService.DialogProvider;
 
