@@ -43,6 +43,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Module
 																	 container.RegisterType<IDocumentManagerVM, DocumentManagerVM>();
 																	 container.RegisterType<IDocumentManagerHelper, DocumentManagerHelper>();
 																	 container.RegisterType<IFolderTreeViewItemVM, FolderTreeViewItemVM>();
+																	 container.RegisterType<IDocumentFolderTreeViewVM, DocumentFolderTreeViewVM>();
 																	 container.RegisterType<INewDocumentVM, NewDocumentVM>();
 																	 container.RegisterType<IExcelTemplateChooserVM, ExcelTemplateChooserVM>();
 																	 container.RegisterType<IOfficeDocumentManager, OfficeDocumentManager>();

@@ -3,7 +3,6 @@ using static Cyvevia.Base.Services.DialogService.DialogProvider.ShowDialogDefaul
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Data;
 using Cyvevia.Bureau.Data.Entities.Impl;
-using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Threading;
 
@@ -13,7 +12,6 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels
     /// Contract for the dialog that manages the folder template of one client; SaveClicked tells
     /// the caller whether to apply the result.
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public interface IManageFolderTemplateOnClientVM
         : ISaveCancelCommands, ICanRequestClose
     {

@@ -1,6 +1,5 @@
 using Cyvevia.Base.Services;
 using Cyvevia.Base.Services.DialogService.DialogProvider;
-using Cyvevia.Base.Services.Impl;
 using Cyvevia.Bureau.Base.Services.Impl;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration.Impl;

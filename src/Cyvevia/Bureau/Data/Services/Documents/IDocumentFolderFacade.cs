@@ -40,5 +40,17 @@ namespace Cyvevia.Bureau.Data.Services.Documents
         /// newRelativePath. The folder itself is moved by the caller.
         /// </summary>
         void UpdateDocumentNodeParentNode(int documentNodeId, int newParentNodeId, string newRelativePath);
+
+        /// <summary>
+        /// Adds the client's folder folderName under parentNode, whose folder on disk is
+        /// parentFullPath, and with createOnDisk makes that folder; returns the new node.
+        /// </summary>
+        DocumentNode CreateNewRegularFolder(string uniqueClientIdentifier, string parentFullPath, string folderName, DocumentNode parentNode, bool createOnDisk);
+
+        /// <summary>
+        /// Gives the node newName and the path newRelativePath, and the nodes below it paths starting
+        /// with it; with renameOnDisk it first renames the folder. Returns the renamed node.
+        /// </summary>
+        DocumentNode UpdateDocumentNodeName(string newName, DocumentNode documentNode, string newRelativePath, bool renameOnDisk);
     }
 }

@@ -113,6 +113,44 @@ namespace Cyvevia.Bureau.Data.Services.Documents.Impl
             Save();
         }
 
+        public DocumentNode CreateNewRegularFolder(string uniqueClientIdentifier, string parentFullPath, string folderName, DocumentNode parentNode, bool createOnDisk)
+        {
+            if (createOnDisk)
+            {
+                Directory.CreateDirectory(Path.Combine(parentFullPath, folderName));
+            }
+
+            var node = new DocumentNode
+            {
+                ClientFk = int.Parse(uniqueClientIdentifier),
+                ParentNodeFk = parentNode.Id,
+                NodeName = folderName,
+                Path = parentNode.Path + "\\" + folderName
+            };
+            Context.DocumentNodes.Add(node);
+            Save();
+            return node;
+        }
+
+        public DocumentNode UpdateDocumentNodeName(string newName, DocumentNode documentNode, string newRelativePath, bool renameOnDisk)
+        {
+            if (renameOnDisk)
+            {
+                Directory.Move(GetFullPath(documentNode.Path), GetFullPath(newRelativePath));
+            }
+
+            var nodes = WithSubNodes(Context, documentNode.Id).ToList();
+            var oldPath = nodes[0].Path;
+            nodes[0].NodeName = newName;
+            foreach (var node in nodes)
+            {
+                node.Path = newRelativePath + node.Path.Substring(oldPath.Length);
+            }
+
+            Save();
+            return nodes[0];
+        }
+
         /// <summary>
         /// The node first, then the client's nodes whose path lies below its path.
         /// </summary>
