@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using Cyvevia.Bureau.Base.ExtendedBase;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Data.Entities.Impl;
 using System.Diagnostics.CodeAnalysis;

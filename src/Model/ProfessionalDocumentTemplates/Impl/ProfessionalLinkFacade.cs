@@ -17,7 +17,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Professional
     public class ProfessionalLinkFacade : IProfessionalLinkFacade
     {
         private readonly Guid _id = Guid.Parse("00000000-0000-0000-0000-000000000000");
-        private readonly Uri _baseAddress = new Uri(@"https://templates.example/");
+        private readonly Uri _baseAddress = new Uri(Properties.Settings.Default.ProfessionalLinkServiceAddress);
         private const string DefaultMediaType = "application/octet-stream";
         public Task<List<ProfessionalTemplateTreeItem>> GetAllProfLinks()
         {

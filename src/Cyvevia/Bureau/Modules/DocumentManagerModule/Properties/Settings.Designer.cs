@@ -12,5 +12,14 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://templates.example/")]
+        public string ProfessionalLinkServiceAddress {
+            get {
+                return ((string)(this["ProfessionalLinkServiceAddress"]));
+            }
+        }
     }
 }
