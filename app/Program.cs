@@ -1,7 +1,12 @@
 using System;
+using System.Configuration;
 using System.Windows;
 using Cyvevia.Bureau.Base;
+using Cyvevia.Bureau.Base.Services.ApplicationServices;
+using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Data;
+using Cyvevia.Bureau.Data.Contexts;
+using Cyvevia.Bureau.Data.Contexts.InMemory;
 using Unity;
 
 namespace Cyvevia.Bureau.DocumentManagerApp
@@ -18,6 +23,10 @@ namespace Cyvevia.Bureau.DocumentManagerApp
             IUnityContainer container = new UnityContainer();
             UnityForBureauBase.Mgr.Decorate(container);
             UnityForData.Mgr.Decorate(container);
+            container.RegisterType<IBureauDbContext, InMemoryBureauDbContext>();
+            var settings = ConfigurationManager.AppSettings;
+            container.RegisterInstance<IAppServices>(new ApplicationServices(container.Resolve<ISetupConfigurator>(),
+                int.Parse(settings["LoggedInUserId"]), settings["AdministratorRights"].Split(',')));
 
             var window = new Window { Title = "Document manager", Width = 1200, Height = 800 };
             new Application().Run(window);

@@ -103,7 +103,8 @@ namespace Cyvevia.Bureau.Data.Contexts.InMemory
             lock (Sync)
             {
                 var count = 0;
-                foreach (var entity in removed)
+                var removedList = removed.ToList();
+                foreach (var entity in removedList)
                 {
                     Set(entity.GetType()).Remove(entity);
                     foreach (var link in Links)
@@ -119,7 +120,7 @@ namespace Cyvevia.Bureau.Data.Contexts.InMemory
                     count += Store(entity);
                 }
 
-                Connect();
+                Connect(removedList);
                 return count;
             }
         }
@@ -137,7 +138,7 @@ namespace Cyvevia.Bureau.Data.Contexts.InMemory
                     var id = IdOf(entity);
                     list.Remove(list.Cast<object>().FirstOrDefault(x => IdOf(x) == id));
                     list.Add(entity);
-                    Connect();
+                    Connect(new List<object>());
                 }
             }
         }
@@ -154,7 +155,7 @@ namespace Cyvevia.Bureau.Data.Contexts.InMemory
                 }
             }
 
-            Connect();
+            Connect(new List<object>());
         }
 
         private static IList Set(Type type)
@@ -187,15 +188,16 @@ namespace Cyvevia.Bureau.Data.Contexts.InMemory
             return (int) entity.GetType().GetProperty("Id").GetValue(entity);
         }
 
-        private static void Connect()
+        private static void Connect(List<object> removed)
         {
-            // Principals reached only through a navigation are stored too, as EF adds a whole graph.
+            // Principals reached only through a navigation are stored too, as EF adds a whole graph;
+            // the ones just removed stay removed.
             foreach (var link in Links.Where(x => x.Navigation != null))
             {
                 foreach (var dependent in Set(link.Dependent).Cast<object>().ToList())
                 {
                     var principal = link.Navigation.GetValue(dependent);
-                    if (principal != null)
+                    if (principal != null && !removed.Contains(principal))
                     {
                         Store(principal);
                     }
