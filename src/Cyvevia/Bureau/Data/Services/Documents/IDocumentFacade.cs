@@ -35,6 +35,11 @@ namespace Cyvevia.Bureau.Data.Services.Documents
         bool IsFileInUseBadMethodWithReadWriteAccess(string filePath);
 
         /// <summary>
+        /// Renames the document, and its file when oldFullPath exists; returns it with its node.
+        /// </summary>
+        Document UpdateDocumentName(int documentId, int adminId, string newFileName, string oldFullPath, string newFullPath);
+
+        /// <summary>
         /// The first of baseFileName+counter, baseFileName+(counter+1), … (counter 0 meaning the bare
         /// name) that, with fileInfo's extension, names neither a file in folderPath nor a document of
         /// the node.

@@ -31,6 +31,18 @@ namespace Cyvevia.Bureau.Data.Services.Documents
         bool CheckAndShowIfFolderContainsOrphanedFiles(string nodeRelativePath);
 
         /// <summary>
+        /// A new folder in the parent node: its node and, with createFolder, the folder
+        /// parentFolderFullPath\folderName on disk.
+        /// </summary>
+        DocumentNode CreateNewRegularFolder(string uniqueClientIdentifier, string parentFolderFullPath, string folderName, DocumentNode parentNode, bool createFolder);
+
+        /// <summary>
+        /// Renames the node; it and the nodes below it get paths starting with newRelativePath. With
+        /// renameFolder the folder on disk is renamed first.
+        /// </summary>
+        DocumentNode UpdateDocumentNodeName(string newName, DocumentNode documentNode, string newRelativePath, bool renameFolder);
+
+        /// <summary>
         /// Deletes the node and the nodes below it, and with deleteFromFile first their folder.
         /// </summary>
         void DeleteDocumentNode(IBureauDbContext context, int documentNodeId, bool deleteFromFile);

@@ -1,4 +1,5 @@
 using System;
+using System.Data.Entity;
 using System.IO;
 using System.Linq;
 using Cyvevia.Bureau.Base.Data.DbFacades.Impl;
@@ -45,6 +46,21 @@ namespace Cyvevia.Bureau.Data.Services.Documents.Impl
         public bool IsFileInUseBadMethodWithReadWriteAccess(string filePath)
         {
             return File.Exists(filePath) && !CanOpenAlone(filePath, new FileInfo(filePath).IsReadOnly ? FileAccess.Read : FileAccess.ReadWrite);
+        }
+
+        public Document UpdateDocumentName(int documentId, int adminId, string newFileName, string oldFullPath, string newFullPath)
+        {
+            if (File.Exists(oldFullPath) && oldFullPath != newFullPath)
+            {
+                File.Move(oldFullPath, newFullPath);
+            }
+
+            var document = Context.Documents.Include(x => x.DocumentNode).Single(x => x.Id == documentId);
+            document.FileName = newFileName;
+            document.UpdatedBy = adminId;
+            document.UpdatedOn = DateTime.Now;
+            Save();
+            return document;
         }
 
         public void GetFileNameWithCheck(DocumentNode node, FileInfo fileInfo, string folderPath, string baseFileName, int counter, out string fileName)

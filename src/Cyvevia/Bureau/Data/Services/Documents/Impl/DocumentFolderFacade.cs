@@ -83,6 +83,38 @@ namespace Cyvevia.Bureau.Data.Services.Documents.Impl
             return orphans.Any();
         }
 
+        public DocumentNode CreateNewRegularFolder(string uniqueClientIdentifier, string parentFolderFullPath, string folderName, DocumentNode parentNode, bool createFolder)
+        {
+            if (createFolder)
+            {
+                Directory.CreateDirectory(Path.Combine(parentFolderFullPath, folderName));
+            }
+
+            var node = new DocumentNode
+            {
+                ClientFk = int.Parse(uniqueClientIdentifier),
+                ParentNodeFk = parentNode.Id,
+                Path = parentNode.Path + "\\" + folderName,
+                NodeName = folderName
+            };
+            Context.DocumentNodes.Add(node);
+            Save();
+            return node;
+        }
+
+        public DocumentNode UpdateDocumentNodeName(string newName, DocumentNode documentNode, string newRelativePath, bool renameFolder)
+        {
+            if (renameFolder)
+            {
+                Directory.Move(GetFullPath(documentNode.Path), GetFullPath(newRelativePath));
+            }
+
+            var nodes = WithSubNodes(Context, documentNode.Id).ToList();
+            nodes[0].NodeName = newName;
+            Repath(nodes, newRelativePath);
+            return nodes[0];
+        }
+
         public void DeleteDocumentNode(IBureauDbContext context, int documentNodeId, bool deleteFromFile)
         {
             var nodes = WithSubNodes(context, documentNodeId).ToList();
@@ -103,8 +135,16 @@ namespace Cyvevia.Bureau.Data.Services.Documents.Impl
         public void UpdateDocumentNodeParentNode(int documentNodeId, int newParentNodeId, string newRelativePath)
         {
             var nodes = WithSubNodes(Context, documentNodeId).ToList();
-            var oldPath = nodes[0].Path;
             nodes[0].ParentNodeFk = newParentNodeId;
+            Repath(nodes, newRelativePath);
+        }
+
+        /// <summary>
+        /// Gives the first node newRelativePath, and the others, below it, paths starting with it.
+        /// </summary>
+        private void Repath(List<DocumentNode> nodes, string newRelativePath)
+        {
+            var oldPath = nodes[0].Path;
             foreach (var node in nodes)
             {
                 node.Path = newRelativePath + node.Path.Substring(oldPath.Length);
