@@ -98,6 +98,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Module
 
 																	 container.RegisterType<INewFolderDialogVM, NewFolderDialogVM>();
 																	 container.RegisterType<IDocValidatorVM, DocValidatorVM>();
+																	 container.RegisterType<ISelectDocumentDialogVM, SelectDocumentDialogVM>();
 																	 container.RegisterType<INewDocumentFromTemplateVM, NewDocumentFromTemplateVM>();
 																	 container.RegisterType<ICreateDocumentFromTemplateTask, CreateDocumentFromTemplateTask>();
 																	 container.RegisterType<INewProfessionalDocumentTemplateVM, NewProfessionalDocumentTemplateVM>();

@@ -11,7 +11,6 @@ using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Data.Services.DbFacades;
 using Cyvevia.Bureau.Data.Services.Documents;
 using Cyvevia.Bureau.Modules.ClientModule.Source.Model.Modules.Tabs.DocumentsTab.Model.Impl;
-using Cyvevia.Bureau.Modules.ClientModule.Source.Model.Modules.Tabs.DocumentsTab.Views;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Views;
@@ -223,7 +222,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
             documentFolderVM.IsButtonsVisibleB.Value = false;
             // The folder tree is scoped to the client by the id passed as a string.
             documentFolderVM.UniqueClientIdentifierB.Value = clientId.ToString();
-            documentFolderVM.Refresh(null);
+            documentFolderVM.Refresh((DocumentNode)null);
 
             documentFolderTreeViewV.DataContext = documentFolderVM;
 

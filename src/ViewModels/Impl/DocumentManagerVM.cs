@@ -1198,7 +1198,7 @@ public class DocumentManagerVM : ViewModelBase, IDocumentManagerVM, IClientHolde
         }
         
         // The rename task runs its own dialog; the list is refreshed only if OK was clicked there.
-        task.Do(document.FileName, string.Empty, document, appServices.ActiveAdministratorId.Value);
+        task.Do(document.FileName, string.Empty, document, appServices.ActiveAdministratorId.Value, false);
 
         if (task.RenameDocumentDialogVM.OkClicked)
         {
