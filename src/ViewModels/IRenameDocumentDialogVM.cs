@@ -1,15 +1,9 @@
-using Cyvevia.Bureau.Base.ExtendedBase;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Data;
 using Cyvevia.Bureau.Data.Entities.Impl;
-using Cyvevia.Bureau.ViewModels.Impl.DocumentManagerViewModels;
 using Cyvevia.Base.Services.DialogService.DialogProvider;
 using static Cyvevia.Base.Services.DialogService.DialogProvider.ShowDialogDefault;
-using Cyvevia.Bureau.Services;
-using Cyvevia.Bureau.Factory_WIP;
-using Cyvevia.Bureau.Controller;
 using Unity;
-using Cyvevia.Bureau.DocumentManager.Controller;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Threading;

@@ -1,10 +1,8 @@
 using Cyvevia.Base.Services.DialogService.DialogProvider;
 using static Cyvevia.Base.Services.DialogService.DialogProvider.ShowDialogDefault;
-using Cyvevia.Bureau.Base.ExtendedBase;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Data;
 using Cyvevia.Bureau.Data.Entities.Impl;
-using Cyvevia.Bureau.ViewModels.Impl.DocumentManagerViewModels;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels
 {

@@ -5,7 +5,6 @@ using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Views;
-using Cyvevia.MultiTenancy.Infrastructure;
 using DialogProvider = Cyvevia.Base.Services.DialogService.DialogProvider;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks.Impl
