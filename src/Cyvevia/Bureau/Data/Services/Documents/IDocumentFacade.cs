@@ -40,5 +40,11 @@ namespace Cyvevia.Bureau.Data.Services.Documents
         /// the node.
         /// </summary>
         void GetFileNameWithCheck(DocumentNode node, FileInfo fileInfo, string folderPath, string baseFileName, int counter, out string fileName);
+
+        /// <summary>
+        /// Renames the file from oldFullPath to newFullPath when it is there, and the document's record;
+        /// returns the record.
+        /// </summary>
+        Document UpdateDocumentName(int documentId, int adminId, string newFileName, string oldFullPath, string newFullPath);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Data.Entity;
 using System.IO;
 using System.Linq;
 using Cyvevia.Bureau.Base.Data.DbFacades.Impl;
@@ -56,6 +57,21 @@ namespace Cyvevia.Bureau.Data.Services.Documents.Impl
                 fileName = baseFileName + ++counter;
                 name = fileName + fileInfo.Extension;
             }
+        }
+
+        public Document UpdateDocumentName(int documentId, int adminId, string newFileName, string oldFullPath, string newFullPath)
+        {
+            if (oldFullPath != newFullPath && File.Exists(oldFullPath))
+            {
+                File.Move(oldFullPath, newFullPath);
+            }
+
+            var document = Context.Documents.Include(x => x.DocumentNode).Single(x => x.Id == documentId);
+            document.FileName = newFileName;
+            document.UpdatedBy = adminId;
+            document.UpdatedOn = DateTime.Now;
+            Save();
+            return document;
         }
 
         private static bool CanOpenAlone(string path, FileAccess access)

@@ -1,0 +1,112 @@
+using System.IO;
+using System.Linq;
+using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Services;
+using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Tasks;
+using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Tasks.Impl;
+using Cyvevia.Bureau.Data.Contexts.InMemory;
+using Cyvevia.Bureau.Data.Entities.Impl;
+using Cyvevia.Bureau.Data.Services;
+using Cyvevia.Bureau.Data.Services.Documents;
+using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
+using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks;
+using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks.Impl;
+using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels;
+using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl;
+using Unity;
+using Xunit;
+
+namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.ViewModels
+{
+    /// <summary>
+    /// Jobs of the document list (DocumentManagerVM, which Mono can't load) through the first class on
+    /// each job's path: rename through its dialog's view model, restore through the document facade.
+    /// Client 12's folder "Archive"; the node path uses this system's separator, as the stored paths do
+    /// on Windows.
+    /// </summary>
+    public class DocumentListTests
+    {
+        private readonly IUnityContainer container;
+        private readonly DocumentNode archive;
+        private readonly string archiveFolder;
+
+        public DocumentListTests()
+        {
+            container = TestSetup.Start();
+            // As src/Module/UnityForDocumentManager.cs registers them.
+            container.RegisterType<IRenameDocumentDialogVM, RenameDocumentDialogVM>();
+            container.RegisterType<IValidateFolderOrFileNameTask, ValidateFolderOrFileNameTask>();
+            container.RegisterType<IBackUpNjFileTask, BackUpNjFileTask>();
+            archive = TestSetup.Save(new DocumentNode { ClientFk = 12, Path = Path.Combine("12", "Archive"), NodeName = "Archive" });
+            archiveFolder = Directory.CreateDirectory(Path.Combine(SystemManager.RootFolderPathForDocumentManager, "12", "Archive")).FullName;
+        }
+
+        [Fact]
+        public void RenameRenamesFileAndRecord()
+        {
+            var document = AddDocument("a.txt");
+            var vm = RenameDialog(document, "b.txt");
+
+            vm.OkCommand.Execute(null);
+
+            Assert.True(vm.OkClicked);
+            Assert.False(File.Exists(Path.Combine(archiveFolder, "a.txt")));
+            Assert.Equal("a.txt", File.ReadAllText(Path.Combine(archiveFolder, "b.txt")));
+            Assert.Equal("b.txt", new InMemoryBureauDbContext().Documents.Single(x => x.Id == document.Id).FileName);
+        }
+
+        [Fact]
+        public void RenameRefusesANameThatExists()
+        {
+            var document = AddDocument("a.txt");
+            AddDocument("b.txt");
+            var vm = RenameDialog(document, "b.txt");
+
+            vm.OkCommand.Execute(null);
+
+            Assert.False(vm.OkClicked);
+            Assert.Equal(ResourcesDocumentManagerModule.File_Already_Exists_In_Database_With_Same_Name, vm.ErrorMessageB.Value);
+            Assert.Equal("a.txt", File.ReadAllText(Path.Combine(archiveFolder, "a.txt")));
+            Assert.Equal("a.txt", document.FileName);
+        }
+
+        /// <summary>
+        /// Restore offers a Torrorix file whose backup exists and copies that backup over the file.
+        /// </summary>
+        [Fact]
+        public void RestorePutsTheBackupBack()
+        {
+            var document = AddDocument("plan.njd");
+            var facade = container.Resolve<IDocumentFacade>();
+            var path = facade.GetDocumentPath(document);
+            container.Resolve<IBackUpNjFileTask>().Do(path);
+            File.WriteAllText(path, "changed");
+
+            Assert.True(container.Resolve<INjFileService>().IsNjFile(Path.GetExtension(path)));
+            File.Copy(facade.GetBackUpFilePath(document), path, true);
+
+            Assert.Equal("plan.njd", File.ReadAllText(path));
+        }
+
+        /// <summary>
+        /// The dialog as RenameDocumentNameTask sets it up for administrator 3.
+        /// </summary>
+        private IRenameDocumentDialogVM RenameDialog(Document document, string newName)
+        {
+            var vm = container.Resolve<IRenameDocumentDialogVM>();
+            vm.AdminId = 3;
+            vm.OldNameB.Value = document.FileName;
+            vm.NewNameB.Value = newName;
+            vm.DocumentB.Value = document;
+            return vm;
+        }
+
+        /// <summary>
+        /// Writes the file (its own name as content) and records it in the archive node.
+        /// </summary>
+        private Document AddDocument(string fileName)
+        {
+            File.WriteAllText(Path.Combine(archiveFolder, fileName), fileName);
+            return TestSetup.Save(new Document { ClientFk = 12, DocumentNodeFk = archive.Id, FileName = fileName });
+        }
+    }
+}
