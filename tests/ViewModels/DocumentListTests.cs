@@ -1,12 +1,16 @@
 using System.IO;
 using System.Linq;
+using Cyvevia.Bureau.Base;
 using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Services;
 using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Tasks;
 using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Tasks.Impl;
+using Cyvevia.Bureau.Base.Services.ApplicationServices;
+using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Data.Contexts.InMemory;
 using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Data.Services;
 using Cyvevia.Bureau.Data.Services.Documents;
+using Cyvevia.Bureau.Modules.ClientModule.Source.Model.Modules.Tabs.DocumentsTab.Model.Impl;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks.Impl;
@@ -19,7 +23,8 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.ViewModels
 {
     /// <summary>
     /// Jobs of the document list (DocumentManagerVM, which Mono can't load) through the first class on
-    /// each job's path: rename through its dialog's view model, restore through the document facade.
+    /// each job's path: rename and validation through their dialogs' view models, restore through the
+    /// document facade.
     /// Client 12's folder "Archive"; the node path uses this system's separator, as the stored paths do
     /// on Windows.
     /// </summary>
@@ -36,6 +41,8 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.ViewModels
             container.RegisterType<IRenameDocumentDialogVM, RenameDocumentDialogVM>();
             container.RegisterType<IValidateFolderOrFileNameTask, ValidateFolderOrFileNameTask>();
             container.RegisterType<IBackUpNjFileTask, BackUpNjFileTask>();
+            container.RegisterType<IDocValidatorVM, DocValidatorVM>();
+            container.RegisterInstance<IAppServices>(new ApplicationServices(container.Resolve<ISetupConfigurator>(), 3, new string[0]));
             archive = TestSetup.Save(new DocumentNode { ClientFk = 12, Path = Path.Combine("12", "Archive"), NodeName = "Archive" });
             archiveFolder = Directory.CreateDirectory(Path.Combine(SystemManager.RootFolderPathForDocumentManager, "12", "Archive")).FullName;
         }
@@ -85,6 +92,27 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.ViewModels
             File.Copy(facade.GetBackUpFilePath(document), path, true);
 
             Assert.Equal("plan.njd", File.ReadAllText(path));
+        }
+
+        [Fact]
+        public void ValidationFindsTheDocumentsWhoseFileIsGoneAndDeletesOne()
+        {
+            AddDocument("kept.txt");
+            var gone = AddDocument("gone.txt");
+            File.Delete(Path.Combine(archiveFolder, "gone.txt"));
+            var other = TestSetup.Save(new DocumentNode { ClientFk = 13, Path = Path.Combine("13", "Archive"), NodeName = "Archive" });
+            TestSetup.Save(new Document { ClientFk = 13, DocumentNodeFk = other.Id, FileName = "elsewhere.txt" });
+            var vm = container.Resolve<IDocValidatorVM>();
+
+            var invalid = vm.GetInvalidDocumentsListAsync(12, Path.Combine(SystemManager.RootFolderPathForDocumentManager, "12")).Result;
+
+            Assert.Equal(new[] { gone.Id }, invalid.Select(x => x.Id));
+            var row = new DocumentModel { DocumentObject = invalid[0] };
+            vm.DocumentsListB.Value.Add(row);
+            vm.SelectedDocumentItemB.Value = row;
+            ((DocValidatorVM)vm).DeleteFileCommand.Execute(null);
+            Assert.Empty(vm.DocumentsListB.Value);
+            Assert.Equal(new[] { "kept.txt" }, new InMemoryBureauDbContext().Documents.Where(x => x.ClientFk == 12).Select(x => x.FileName));
         }
 
         /// <summary>

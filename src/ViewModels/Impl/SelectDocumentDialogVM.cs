@@ -68,7 +68,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
         private void FolderSelected(object sender, TreeViewIsSelectedEventArg e)
         {
             DocumentManagerVMB.Value.FolderNodePathB.Value = e.FolderPath;
-            DocumentManagerVMB.Value.DocumentNodeObjectB.Value = e.DocumentNode;
+            DocumentManagerVMB.Value.DocumentNodeObjectB.Value = e.DocumentNodeObj;
             DocumentManagerVMB.Value.Refresh();
         }
 
