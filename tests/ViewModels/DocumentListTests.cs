@@ -4,6 +4,8 @@ using Cyvevia.Bureau.Base;
 using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Services;
 using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Tasks;
 using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Tasks.Impl;
+using Cyvevia.Bureau.Base.Modules.DocumentModule.ViewModels;
+using Cyvevia.Bureau.Base.Modules.DocumentModule.ViewModels.Impl;
 using Cyvevia.Bureau.Base.Services.ApplicationServices;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Data.Contexts.InMemory;
@@ -23,8 +25,8 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.ViewModels
 {
     /// <summary>
     /// Jobs of the document list (DocumentManagerVM, which Mono can't load) through the first class on
-    /// each job's path: rename and validation through their dialogs' view models, restore through the
-    /// document facade.
+    /// each job's path: rename and validation through their dialogs' view models, paste through the
+    /// helper (copied files) and the move task (cut documents), restore through the document facade.
     /// Client 12's folder "Archive"; the node path uses this system's separator, as the stored paths do
     /// on Windows.
     /// </summary>
@@ -42,6 +44,8 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.ViewModels
             container.RegisterType<IValidateFolderOrFileNameTask, ValidateFolderOrFileNameTask>();
             container.RegisterType<IBackUpNjFileTask, BackUpNjFileTask>();
             container.RegisterType<IDocValidatorVM, DocValidatorVM>();
+            container.RegisterType<IDocumentManagerHelper, DocumentManagerHelper>();
+            container.RegisterType<IMoveDocumentTask, MoveDocumentTask>();
             container.RegisterInstance<IAppServices>(new ApplicationServices(container.Resolve<ISetupConfigurator>(), 3, new string[0]));
             archive = TestSetup.Save(new DocumentNode { ClientFk = 12, Path = Path.Combine("12", "Archive"), NodeName = "Archive" });
             archiveFolder = Directory.CreateDirectory(Path.Combine(SystemManager.RootFolderPathForDocumentManager, "12", "Archive")).FullName;
@@ -74,6 +78,29 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.ViewModels
             Assert.Equal(ResourcesDocumentManagerModule.File_Already_Exists_In_Database_With_Same_Name, vm.ErrorMessageB.Value);
             Assert.Equal("a.txt", File.ReadAllText(Path.Combine(archiveFolder, "a.txt")));
             Assert.Equal("a.txt", document.FileName);
+        }
+
+        /// <summary>
+        /// Paste copies the clipboard's files (the copied documents' paths) into the current folder;
+        /// with documents cut it moves them instead, under a free name where the folder has theirs.
+        /// </summary>
+        [Fact]
+        public void CopyThenCutAndPasteIntoAnotherFolder()
+        {
+            var document = AddDocument("x.txt");
+            var year = TestSetup.Save(new DocumentNode { ClientFk = 12, ParentNodeFk = archive.Id, Path = Path.Combine(archive.Path, "2024"), NodeName = "2024" });
+            var yearFolder = Directory.CreateDirectory(Path.Combine(archiveFolder, "2024")).FullName;
+            var clipboard = new[] { container.Resolve<IDocumentFacade>().GetDocumentPath(document) };
+
+            container.Resolve<IDocumentManagerHelper>().ProcessAllFilesCopyData(clipboard, yearFolder, 12, year, 3);
+            container.Resolve<IMoveDocumentTask>().Do(document, year, yearFolder, 12, 3);
+
+            var db = new InMemoryBureauDbContext();
+            Assert.Empty(db.Documents.Where(x => x.DocumentNodeFk == archive.Id));
+            Assert.Equal(new[] { "x.txt", "x1.txt" }, db.Documents.Where(x => x.DocumentNodeFk == year.Id).Select(x => x.FileName).OrderBy(x => x));
+            Assert.Equal("x1.txt", db.Documents.Single(x => x.Id == document.Id).FileName);
+            Assert.Equal(new[] { "x.txt", "x1.txt" }, Directory.GetFiles(yearFolder).Select(Path.GetFileName).OrderBy(x => x));
+            Assert.Empty(Directory.GetFiles(archiveFolder));
         }
 
         /// <summary>
