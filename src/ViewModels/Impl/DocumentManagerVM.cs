@@ -18,7 +18,6 @@ using Cyvevia.Bureau.Data.Contexts;
 using Cyvevia.Bureau.Data.Entities;
 using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Data.Enums;
-using Cyvevia.Bureau.Data.Extensions;
 using Cyvevia.Bureau.Data.Helpers;
 using Cyvevia.Bureau.Data.Services.DbFacades;
 using Cyvevia.Bureau.Data.Services.DbFacades.Infrastructure;
