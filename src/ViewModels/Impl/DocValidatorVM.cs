@@ -222,7 +222,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
             documentFolderVM.IsButtonsVisibleB.Value = false;
             // The folder tree is scoped to the client by the id passed as a string.
             documentFolderVM.UniqueClientIdentifierB.Value = clientId.ToString();
-            documentFolderVM.Refresh((DocumentNode)null);
+            documentFolderVM.Refresh(null);
 
             documentFolderTreeViewV.DataContext = documentFolderVM;
 

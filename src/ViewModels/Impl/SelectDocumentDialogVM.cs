@@ -2,7 +2,6 @@ using System;
 using System.Windows.Input;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Base.Services.TreeView.Model;
-using Cyvevia.Bureau.Data.Entities.Impl;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
 {
@@ -53,7 +52,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
         {
             DocumentManagerVMB.Value.UniqueClientIdentifierB.Value = ClientIdB.Value.ToString();
             DocumentFolderTreeViewVMB.Value.UniqueClientIdentifierB.Value = ClientIdB.Value.ToString();
-            DocumentFolderTreeViewVMB.Value.Refresh((DocumentNode)null);
+            DocumentFolderTreeViewVMB.Value.Refresh();
         }
 
         /// <summary>
