@@ -48,20 +48,9 @@ namespace Cyvevia.Bureau.Data.Services.Documents.Impl
             return File.Exists(filePath) && !CanOpenAlone(filePath, new FileInfo(filePath).IsReadOnly ? FileAccess.Read : FileAccess.ReadWrite);
         }
 
-        public void GetFileNameWithCheck(DocumentNode node, FileInfo fileInfo, string folderPath, string baseFileName, int counter, out string fileName)
-        {
-            fileName = counter == 0 ? baseFileName : baseFileName + counter;
-            var name = fileName + fileInfo.Extension;
-            while (File.Exists(Path.Combine(folderPath, name)) || node.Documents.Any(x => string.Equals(x.FileName, name, StringComparison.OrdinalIgnoreCase)))
-            {
-                fileName = baseFileName + ++counter;
-                name = fileName + fileInfo.Extension;
-            }
-        }
-
         public Document UpdateDocumentName(int documentId, int adminId, string newFileName, string oldFullPath, string newFullPath)
         {
-            if (oldFullPath != newFullPath && File.Exists(oldFullPath))
+            if (File.Exists(oldFullPath) && oldFullPath != newFullPath)
             {
                 File.Move(oldFullPath, newFullPath);
             }
@@ -72,6 +61,17 @@ namespace Cyvevia.Bureau.Data.Services.Documents.Impl
             document.UpdatedOn = DateTime.Now;
             Save();
             return document;
+        }
+
+        public void GetFileNameWithCheck(DocumentNode node, FileInfo fileInfo, string folderPath, string baseFileName, int counter, out string fileName)
+        {
+            fileName = counter == 0 ? baseFileName : baseFileName + counter;
+            var name = fileName + fileInfo.Extension;
+            while (File.Exists(Path.Combine(folderPath, name)) || node.Documents.Any(x => string.Equals(x.FileName, name, StringComparison.OrdinalIgnoreCase)))
+            {
+                fileName = baseFileName + ++counter;
+                name = fileName + fileInfo.Extension;
+            }
         }
 
         private static bool CanOpenAlone(string path, FileAccess access)
