@@ -11,7 +11,6 @@ using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Data.Services.DbFacades;
 using Cyvevia.Bureau.Data.Services.Documents;
 using Cyvevia.Bureau.Modules.ClientModule.Source.Model.Modules.Tabs.DocumentsTab.Model.Impl;
-using Cyvevia.Bureau.Modules.ClientModule.Source.Model.Modules.Tabs.DocumentsTab.Views;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Views;

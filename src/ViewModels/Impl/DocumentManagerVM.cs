@@ -18,7 +18,6 @@ using Cyvevia.Bureau.Data.Contexts;
 using Cyvevia.Bureau.Data.Entities;
 using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Data.Enums;
-using Cyvevia.Bureau.Data.Extensions;
 using Cyvevia.Bureau.Data.Helpers;
 using Cyvevia.Bureau.Data.Services.DbFacades;
 using Cyvevia.Bureau.Data.Services.DbFacades.Infrastructure;
@@ -1198,7 +1197,7 @@ public class DocumentManagerVM : ViewModelBase, IDocumentManagerVM, IClientHolde
         }
         
         // The rename task runs its own dialog; the list is refreshed only if OK was clicked there.
-        task.Do(document.FileName, string.Empty, document, appServices.ActiveAdministratorId.Value);
+        task.Do(document.FileName, string.Empty, document, appServices.ActiveAdministratorId.Value, false);
 
         if (task.RenameDocumentDialogVM.OkClicked)
         {
