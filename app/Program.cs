@@ -1,19 +1,27 @@
 using System;
 using System.Configuration;
+using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
 using Cyvevia.Bureau.Base;
 using Cyvevia.Bureau.Base.Services.ApplicationServices;
 using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Data;
 using Cyvevia.Bureau.Data.Contexts;
 using Cyvevia.Bureau.Data.Contexts.InMemory;
+using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Module;
+using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Module.Impl;
+using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels;
+using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl;
+using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Views;
 using Unity;
 
 namespace Cyvevia.Bureau.DocumentManagerApp
 {
     /// <summary>
     /// The start: the host's part of the program. It builds the container the way the host
-    /// program does and shows the module in one window.
+    /// program does and shows the folder tree, the document list and the checkout panel of the
+    /// client whose id is its first argument.
     /// </summary>
     public static class Program
     {
@@ -23,13 +31,52 @@ namespace Cyvevia.Bureau.DocumentManagerApp
             IUnityContainer container = new UnityContainer();
             UnityForBureauBase.Mgr.Decorate(container);
             UnityForData.Mgr.Decorate(container);
+            UnityForDocumentManager.Mgr.Decorate(container);
             container.RegisterType<IBureauDbContext, InMemoryBureauDbContext>();
             var settings = ConfigurationManager.AppSettings;
-            container.RegisterInstance<IAppServices>(new ApplicationServices(container.Resolve<ISetupConfigurator>(),
-                int.Parse(settings["LoggedInUserId"]), settings["AdministratorRights"].Split(',')));
+            var appServices = new ApplicationServices(container.Resolve<ISetupConfigurator>(),
+                int.Parse(settings["LoggedInUserId"]), settings["AdministratorRights"].Split(','));
+            container.RegisterInstance<IAppServices>(appServices);
+            var module = new DocumentManagerModuleServices(container);
 
-            var window = new Window { Title = "Document manager", Width = 1200, Height = 800 };
-            new Application().Run(window);
+            int clientId = int.Parse(args[0]);
+            bool authorized = module.GetAuthorizations().Take(2).Any(x => appServices.CheckAuthorization(x.Key));
+            var tree = container.Resolve<IDocumentFolderTreeViewVM>();
+            var list = (DocumentManagerVM) container.Resolve<IDocumentManagerVM>();
+            using (var db = container.Resolve<IBureauDbContext>())
+            {
+                list.Client = db.People.Single(x => x.Id == clientId);
+            }
+
+            list.UniqueClientIdentifierB.Value = clientId.ToString();
+            list.IsAuthorizedToAdministrateDocumentsB.Value = authorized;
+            list.IsButtonAttachManyDocsVisibleB.Value = true;
+            tree.UniqueClientIdentifierB.Value = clientId.ToString();
+            tree.IsAuthorizedToEditDocumentFolders = authorized;
+            tree.IsButtonsVisibleB.Value = true;
+            tree.TreeViewNodeIsSelectedChanged += (s, e) =>
+            {
+                list.FolderNodePathB.Value = e.FolderPath;
+                list.DocumentNodeObjectB.Value = e.DocumentNodeObj;
+                list.Refresh();
+            };
+            list.RefreshFolders += (s, e) => tree.Refresh(list.DocumentNodeObjectB.Value);
+
+            var grid = new Grid();
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(300) });
+            grid.ColumnDefinitions.Add(new ColumnDefinition());
+            var listView = new DocumentManagerView { DataContext = list };
+            Grid.SetColumn(listView, 1);
+            grid.Children.Add(new DocumentFolderTreeView { DataContext = tree });
+            grid.Children.Add(listView);
+            var window = new Window { Title = list.Client.PersonFullNameWithCompanyFallback, Width = 1200, Height = 800, Content = grid };
+            var application = new Application();
+            window.Loaded += (s, e) =>
+            {
+                tree.Refresh();
+                _ = list.DocumentsValidationAsync(clientId);
+            };
+            application.Run(window);
         }
     }
 }
