@@ -32,7 +32,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.OutlookInteraction
 			
 			AppointmentItem appointmentItem = app.CreateItem(OlItemType.olAppointmentItem);
 
-			DateTime tempStartDate = startDate;
+			DateTime tempStartDate = startDate.Date;
 			// Dates earlier than today are moved to today, so the appointment is never proposed in
 			// the past.
 			if (tempStartDate.Date < DateTime.Today)
