@@ -1,9 +1,12 @@
 using System.IO;
 using Cyvevia.Bureau.Base;
+using Cyvevia.Bureau.Base.Services.ApplicationServices;
+using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Data;
 using Cyvevia.Bureau.Data.Contexts;
 using Cyvevia.Bureau.Data.Contexts.InMemory;
 using Cyvevia.Bureau.Data.Services;
+using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Module;
 using Unity;
 using Xunit;
 
@@ -26,8 +29,18 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests
             var container = new UnityContainer();
             UnityForBureauBase.Mgr.Decorate(container);
             UnityForData.Mgr.Decorate(container);
+            UnityForDocumentManager.Mgr.Decorate(container);
             container.RegisterType<IBureauDbContext, InMemoryBureauDbContext>();
             return container;
+        }
+
+        /// <summary>
+        /// Registers the application services of the given logged-in user, with no rights, as the start
+        /// registers them from its settings.
+        /// </summary>
+        public static void LogIn(IUnityContainer container, int userId)
+        {
+            container.RegisterInstance<IAppServices>(new ApplicationServices(container.Resolve<ISetupConfigurator>(), userId, new string[0]));
         }
 
         /// <summary>

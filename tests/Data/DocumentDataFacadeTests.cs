@@ -3,7 +3,6 @@ using System.Linq;
 using Cyvevia.Bureau.Data.Contexts.InMemory;
 using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Data.Services.DbFacades.Infrastructure;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Data.Impl;
 using Unity;
 using Xunit;
 
@@ -19,7 +18,6 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.Data
         public DocumentDataFacadeTests()
         {
             var container = TestSetup.Start();
-            container.RegisterType<IDocumentDataFacade, DocumentDataFacade>();
             TestSetup.Save(new DocumentNode { ClientFk = 13, Path = @"13\Archive", NodeName = "Archive" });
             root = TestSetup.Save(new DocumentNode { ClientFk = 12, Path = @"12\Archive", NodeName = "Archive" });
             year = TestSetup.Save(new DocumentNode { ClientFk = 12, ParentNodeFk = root.Id, Path = @"12\Archive\2024", NodeName = "2024" });

@@ -1,19 +1,12 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Cyvevia.Bureau.Base;
-using Cyvevia.Bureau.Base.Services.ApplicationServices;
-using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Data.Contexts.InMemory;
 using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Data.Services;
 using Cyvevia.Bureau.Data.Services.DbFacades.Infrastructure;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Data.Impl;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Facades;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Facades.Impl;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Services;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl;
 using Unity;
 using Xunit;
 
@@ -36,13 +29,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.Model
         public CheckoutTests()
         {
             container = TestSetup.Start();
-            container.RegisterInstance<IAppServices>(new ApplicationServices(container.Resolve<ISetupConfigurator>(), AdminId, new string[0]));
-            container.RegisterType<ICheckoutFacade, CheckoutFacade>();
-            container.RegisterType<IDocumentDataFacade, DocumentDataFacade>();
-            container.RegisterType<IAlterCheckoutPathDialogVM, AlterCheckoutPathDialogVM>();
-            container.RegisterType<IDocumentCheckinVM, DocumentCheckinVM>();
-            container.RegisterType<ICheckedOutDocumentVM, CheckedOutDocumentVM>();
-            container.RegisterType<ICheckinService, CheckinService>();
+            TestSetup.LogIn(container, AdminId);
             client = TestSetup.Save(new Person());
             var archive = TestSetup.Save(new DocumentNode { ClientFk = client.Id, Path = client.Id + @"\Archive" });
             var year = TestSetup.Save(new DocumentNode { ClientFk = client.Id, ParentNodeFk = archive.Id, Path = client.Id + @"\Archive\2024" });

@@ -1,18 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Cyvevia.Bureau.Base;
-using Cyvevia.Bureau.Base.Services.ApplicationServices;
-using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Data.Enums;
 using Cyvevia.Bureau.Data.Services;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks.Impl;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Module;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Module.Impl;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels;
 using Unity;
 using Xunit;
 
@@ -27,12 +19,9 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.Model
         public CreateDocumentFromTemplateTaskTests()
         {
             var container = TestSetup.Start();
-            container.RegisterType<ICreateDocumentFromTemplateTask, CreateDocumentFromTemplateTask>();
-            container.RegisterType<IOfficeDocumentFieldsReplacer, OfficeDocumentFieldsReplacer>();
-            container.RegisterType<IFileSystem, Source.ViewModels.Impl.FileSystem>();
             office = new Office { Name = "Main office", BureauInformation = new BureauInformation { City = "Lund", Telephone = "046-1" } };
             user = TestSetup.Save(new Person { FirstName = "Ulla", Office = office });
-            container.RegisterInstance<IAppServices>(new ApplicationServices(container.Resolve<ISetupConfigurator>(), user.Id, new string[0]));
+            TestSetup.LogIn(container, user.Id);
             task = container.Resolve<ICreateDocumentFromTemplateTask>();
         }
 

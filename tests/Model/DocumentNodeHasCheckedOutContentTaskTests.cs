@@ -1,8 +1,5 @@
 using Cyvevia.Bureau.Data.Entities.Impl;
-using Cyvevia.Bureau.Data.Services.DbFacades.Infrastructure;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Data.Impl;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks.Impl;
 using Unity;
 using Xunit;
 
@@ -17,8 +14,6 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.Model
         public DocumentNodeHasCheckedOutContentTaskTests()
         {
             var container = TestSetup.Start();
-            container.RegisterType<IDocumentDataFacade, DocumentDataFacade>();
-            container.RegisterType<IDocumentNodeHasCheckedOutContentTask, DocumentNodeHasCheckedOutContentTask>();
             root = TestSetup.Save(new DocumentNode { ClientFk = 12, Path = @"12\Archive", NodeName = "Archive" });
             var year = TestSetup.Save(new DocumentNode { ClientFk = 12, ParentNodeFk = root.Id, Path = @"12\Archive\2024", NodeName = "2024" });
             invoices = TestSetup.Save(new DocumentNode { ClientFk = 12, ParentNodeFk = year.Id, Path = @"12\Archive\2024\Invoices", NodeName = "Invoices" });

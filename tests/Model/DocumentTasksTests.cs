@@ -1,24 +1,16 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Cyvevia.Base.Services.DialogService;
-using Cyvevia.Base.Services.DialogService.DialogProvider;
 using Cyvevia.Base.Services.DialogService.DialogProvider.Factory;
 using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Services;
 using Cyvevia.Bureau.Base.Modules.DocumentModule.ViewModels;
-using Cyvevia.Bureau.Base.Modules.DocumentModule.ViewModels.Impl;
 using Cyvevia.Bureau.Data.Contexts.InMemory;
 using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Data.Services;
-using Cyvevia.Bureau.Data.Services.DbFacades.Infrastructure;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Data.Impl;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks.Impl;
 using Unity;
 using Xunit;
-using WorkspaceOptions = Cyvevia.Bureau.Base.Services.Dialogs.Model.DialogOptions;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.Model
 {
@@ -35,13 +27,6 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.Model
         public DocumentTasksTests()
         {
             container = TestSetup.Start();
-            // As src/Module/UnityForDocumentManager.cs registers them.
-            container.RegisterType<IDocumentManagerHelper, DocumentManagerHelper>();
-            container.RegisterType<IDeleteFileTask, DeleteFileTask>();
-            container.RegisterType<ICopyDocumentTask, CopyDocumentTask>();
-            container.RegisterType<IBackUpNjFileTask, BackUpNjFileTask>();
-            container.RegisterType<IMoveDocumentTask, MoveDocumentTask>();
-            container.RegisterType<IDocumentDataFacade, DocumentDataFacade>();
             DialogFactory.Maker = new RecordingDialogMaker(shown);
             archive = TestSetup.Save(new DocumentNode { ClientFk = 12, Path = @"12\Archive", NodeName = "Archive" });
             archiveFolder = Directory.CreateDirectory(Path.Combine(SystemManager.RootFolderPathForDocumentManager, "12", "Archive")).FullName;
@@ -189,35 +174,6 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.Model
         private static List<Document> Records(DocumentNode node)
         {
             return new InMemoryBureauDbContext().Documents.Where(x => x.DocumentNodeFk == node.Id).ToList();
-        }
-
-        /// <summary>
-        /// Answers every message box with OK or Yes and records its text.
-        /// </summary>
-        private class RecordingDialogMaker : IDialogMaker
-        {
-            private readonly List<string> shown;
-
-            public RecordingDialogMaker(List<string> shown)
-            {
-                this.shown = shown;
-            }
-
-            public bool ShowMessage(string message, string caption, DialogServiceIconEnum icon, DialogButtons buttons, bool defaultIsYesOrOk, ref bool? doThisForAll)
-            {
-                shown.Add(message);
-                return true;
-            }
-
-            public void ShowDialog(Type viewType, object viewModel, DialogOptions options)
-            {
-                throw new NotSupportedException();
-            }
-
-            public bool? ShowView(object view, WorkspaceOptions options, Func<bool> validate, Func<bool> canCancel)
-            {
-                throw new NotSupportedException();
-            }
         }
     }
 }

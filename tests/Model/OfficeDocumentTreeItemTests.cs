@@ -19,7 +19,6 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.Model
         public void ListsTheTemplatesOfTheChosenTypeAndFindsThemBySearchWords()
         {
             var container = TestSetup.Start();
-            container.RegisterType<IFileSystem, Source.ViewModels.Impl.FileSystem>();
             var folder = Directory.CreateDirectory(Path.Combine(SystemManager.RootFolderPathForDocumentManager, "DocumentTemplates")).FullName;
             Directory.CreateDirectory(Path.Combine(folder, "Letters", "Tax"));
             foreach (var file in new[] { "Offer.docx", "Budget.xlsx", "Notes.txt", @"Letters/Tax/Tax form 2024.docx", @"Letters/Tax/Tax form 2023.docx", @"Letters/Tax/Tax 2024.xlsx" })

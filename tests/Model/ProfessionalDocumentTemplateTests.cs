@@ -6,23 +6,16 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
-using Cyvevia.Base.Services.DialogService;
-using Cyvevia.Base.Services.DialogService.DialogProvider;
 using Cyvevia.Base.Services.DialogService.DialogProvider.Factory;
-using Cyvevia.Bureau.Base;
-using Cyvevia.Bureau.Base.Services.ApplicationServices;
-using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Data.Services;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.ProfessionalDocumentTemplates;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.ProfessionalDocumentTemplates.Entities;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.ProfessionalDocumentTemplates.Impl;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl;
 using ProfessionalLinkService;
 using Unity;
 using Xunit;
-using WorkspaceOptions = Cyvevia.Bureau.Base.Services.Dialogs.Model.DialogOptions;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.Model
 {
@@ -38,11 +31,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.Model
         public ProfessionalDocumentTemplateTests()
         {
             container = TestSetup.Start();
-            container.RegisterType<IProfessionalLinkFacade, ProfessionalLinkFacade>();
-            container.RegisterType<IProfessionalDocumentTreeService, ProfessionalDocumentTreeService>();
-            container.RegisterType<IProfessionalDocumentTemplateTreeVM, ProfessionalDocumentTemplateTreeVM>();
-            container.RegisterType<IProfessionalDocumentTemplateTreeViewItemVM, ProfessionalDocumentTemplateTreeViewItemVm>();
-            container.RegisterInstance<IAppServices>(new ApplicationServices(container.Resolve<ISetupConfigurator>(), 1, new string[0]));
+            TestSetup.LogIn(container, 1);
 
             Directory.CreateDirectory(Path.Combine(templates, "Letters", "Sub"));
             File.WriteAllText(Path.Combine(templates, "Audit plan.docx"), "plan");
@@ -131,35 +120,6 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.Model
 
             Assert.Null(await container.Resolve<IProfessionalLinkFacade>().GetAllProfLinks());
             Assert.Empty(await container.Resolve<IProfessionalDocumentTreeService>().GetTree());
-        }
-
-        /// <summary>
-        /// Answers every message box with OK and records its text.
-        /// </summary>
-        private class RecordingDialogMaker : IDialogMaker
-        {
-            private readonly List<string> shown;
-
-            public RecordingDialogMaker(List<string> shown)
-            {
-                this.shown = shown;
-            }
-
-            public bool ShowMessage(string message, string caption, DialogServiceIconEnum icon, DialogButtons buttons, bool defaultIsYesOrOk, ref bool? doThisForAll)
-            {
-                shown.Add(message);
-                return true;
-            }
-
-            public void ShowDialog(Type viewType, object viewModel, DialogOptions options)
-            {
-                throw new NotSupportedException();
-            }
-
-            public bool? ShowView(object view, WorkspaceOptions options, Func<bool> validate, Func<bool> canCancel)
-            {
-                throw new NotSupportedException();
-            }
         }
     }
 }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using Cyvevia.Bureau.Data.Services;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Module;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Module.Impl;
 using Unity;
 using Xunit;
 
@@ -14,7 +13,6 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.Module
         public void ReportsAnotherTypeAsNotReplaced()
         {
             var container = TestSetup.Start();
-            container.RegisterType<IOfficeDocumentFieldsReplacer, OfficeDocumentFieldsReplacer>();
             var document = Path.Combine(SystemManager.RootFolderPathForDocumentManager, "Letter.rtf");
             File.WriteAllText(document, "Dear {{Client.Name}}");
 

@@ -7,9 +7,7 @@ using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Data.Services;
 using Cyvevia.Bureau.Data.Services.Documents;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.OutlookInteraction.Model;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.OutlookInteraction.Model.Impl;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.OutlookInteraction.ViewModels;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.OutlookInteraction.ViewModels.Impl;
 using Unity;
 using Xunit;
 
@@ -26,9 +24,6 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.OutlookInteraction
         public OutlookInteractionTests()
         {
             container = TestSetup.Start();
-            container.RegisterType<ISelectMultiPersonVM, SelectMultiPersonVM>();
-            container.RegisterType<ISendMailCommand, SendMailCommand>();
-            container.RegisterType<IExportActivityTask, ExportActivityTask>();
         }
 
         [Fact]

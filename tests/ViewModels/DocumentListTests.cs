@@ -1,13 +1,7 @@
 using System.IO;
 using System.Linq;
-using Cyvevia.Bureau.Base;
 using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Services;
-using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Tasks;
-using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Tasks.Impl;
 using Cyvevia.Bureau.Base.Modules.DocumentModule.ViewModels;
-using Cyvevia.Bureau.Base.Modules.DocumentModule.ViewModels.Impl;
-using Cyvevia.Bureau.Base.Services.ApplicationServices;
-using Cyvevia.Bureau.Base.Services.SetupConfiguration;
 using Cyvevia.Bureau.Data.Contexts.InMemory;
 using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Data.Services;
@@ -15,7 +9,6 @@ using Cyvevia.Bureau.Data.Services.Documents;
 using Cyvevia.Bureau.Modules.ClientModule.Source.Model.Modules.Tabs.DocumentsTab.Model.Impl;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks.Impl;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl;
 using Unity;
@@ -39,14 +32,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.ViewModels
         public DocumentListTests()
         {
             container = TestSetup.Start();
-            // As src/Module/UnityForDocumentManager.cs registers them.
-            container.RegisterType<IRenameDocumentDialogVM, RenameDocumentDialogVM>();
-            container.RegisterType<IValidateFolderOrFileNameTask, ValidateFolderOrFileNameTask>();
-            container.RegisterType<IBackUpNjFileTask, BackUpNjFileTask>();
-            container.RegisterType<IDocValidatorVM, DocValidatorVM>();
-            container.RegisterType<IDocumentManagerHelper, DocumentManagerHelper>();
-            container.RegisterType<IMoveDocumentTask, MoveDocumentTask>();
-            container.RegisterInstance<IAppServices>(new ApplicationServices(container.Resolve<ISetupConfigurator>(), 3, new string[0]));
+            TestSetup.LogIn(container, 3);
             archive = TestSetup.Save(new DocumentNode { ClientFk = 12, Path = Path.Combine("12", "Archive"), NodeName = "Archive" });
             archiveFolder = Directory.CreateDirectory(Path.Combine(SystemManager.RootFolderPathForDocumentManager, "12", "Archive")).FullName;
         }

@@ -1,24 +1,17 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Cyvevia.Base.Services.DialogService;
-using Cyvevia.Base.Services.DialogService.DialogProvider;
 using Cyvevia.Base.Services.DialogService.DialogProvider.Factory;
-using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Tasks;
-using Cyvevia.Bureau.Base.Modules.DocumentModule.Model.Tasks.Impl;
 using Cyvevia.Bureau.Data.Contexts.InMemory;
 using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Data.Services;
 using Cyvevia.Bureau.Data.Services.Documents;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks;
-using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks.Impl;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl;
 using Unity;
 using Xunit;
-using WorkspaceOptions = Cyvevia.Bureau.Base.Services.Dialogs.Model.DialogOptions;
 
 namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.ViewModels
 {
@@ -39,13 +32,6 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.ViewModels
         public FolderTreeJobsTests()
         {
             container = TestSetup.Start();
-            // As src/Module/UnityForDocumentManager.cs registers them.
-            container.RegisterType<IValidateFolderOrFileNameTask, ValidateFolderOrFileNameTask>();
-            container.RegisterType<IValidateFolderOrFileNameResult, ValidateFolderOrFileNameResult>();
-            container.RegisterType<INewFolderDialogVM, NewFolderDialogVM>();
-            container.RegisterType<IRenameFolderDialogVM, RenameFolderDialogVM>();
-            container.RegisterType<IMoveDocumentNodeTask, MoveDocumentNodeTask>();
-            container.RegisterType<IManageFolderTemplateOnClientVM, ManageFolderTemplateOnClientVM>();
             DialogFactory.Maker = new RecordingDialogMaker(shown);
             client = TestSetup.Save(new Person { CompanyName = "Client" });
             archive = AddFolder(null, "Archive");
@@ -195,35 +181,6 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.ViewModels
         private static DocumentNode Node(int id)
         {
             return new InMemoryBureauDbContext().DocumentNodes.Single(x => x.Id == id);
-        }
-
-        /// <summary>
-        /// Answers every message box with OK or Yes and records its text.
-        /// </summary>
-        private class RecordingDialogMaker : IDialogMaker
-        {
-            private readonly List<string> shown;
-
-            public RecordingDialogMaker(List<string> shown)
-            {
-                this.shown = shown;
-            }
-
-            public bool ShowMessage(string message, string caption, DialogServiceIconEnum icon, DialogButtons buttons, bool defaultIsYesOrOk, ref bool? doThisForAll)
-            {
-                shown.Add(message);
-                return true;
-            }
-
-            public void ShowDialog(Type viewType, object viewModel, DialogOptions options)
-            {
-                throw new NotSupportedException();
-            }
-
-            public bool? ShowView(object view, WorkspaceOptions options, Func<bool> validate, Func<bool> canCancel)
-            {
-                throw new NotSupportedException();
-            }
         }
     }
 }
