@@ -79,6 +79,18 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.OutlookInteraction
             Assert.Contains("Body: Bring the receipts", output);
         }
 
+        [Fact]
+        public void ExportsALaterActivityAsAnAppointmentFromEightOnItsDay()
+        {
+            var client = TestSetup.Save(new Person { CompanyName = "Berg ApS" });
+            var tomorrow = DateTime.Today.AddDays(1);
+            var activity = new Activity { ClientFk = client.Id, StartDate = tomorrow.AddHours(14.5), Subject = "Audit", Text = "" };
+
+            var output = ConsoleOutput(() => container.Resolve<IExportActivityTask>().Do(this, activity));
+
+            Assert.Contains($"Start: {tomorrow.AddHours(8):yyyy-MM-dd HH:mm}, End: {tomorrow.AddHours(9):yyyy-MM-dd HH:mm}", output);
+        }
+
         private static string ConsoleOutput(Action action)
         {
             var standardOutput = Console.Out;
