@@ -5,6 +5,7 @@ using Cyvevia.Bureau.Data.Contexts.InMemory;
 using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Data.Services;
 using Cyvevia.Bureau.Data.Services.DbFacades.Infrastructure;
+using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Facades;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels;
 using Unity;
@@ -60,6 +61,8 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.Model
 
             Assert.False(Row(vm, a).FileUnchanged);
             Assert.True(Row(vm, b).FileUnchanged);
+            Assert.Equal(ResourcesDocumentManagerModule.Ok, Row(vm, a).Status);
+            Assert.Equal(ResourcesDocumentManagerModule.Ok_Without_Changing_File, Row(vm, b).Status);
             vm.OkCommand.Execute(null);
 
             Assert.Equal("edited", File.ReadAllText(ArchiveFile(a)));

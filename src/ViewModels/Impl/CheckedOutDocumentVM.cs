@@ -161,9 +161,9 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
                     return ResourcesDocumentManagerModule.File_Not_Found;
                 if (isFileLocked)
                     return ResourcesDocumentManagerModule.File_Islocked_Or_Is_Already_Inuse_By_Another_Application;
-                // When IsFileSplited is false, this text wins even if a file was found or
+                // A split file must be merged first; this text wins even if it was found or
                 // selected.
-                if (!IsFileSplited)
+                if (IsFileSplited)
                     return ResourcesDocumentManagerModule.File_Is_Shared_And_Must_Merge_Together;
                 // A found or selected file gives one of two OK texts, depending on whether it is
                 // unchanged.

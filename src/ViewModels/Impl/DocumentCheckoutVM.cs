@@ -179,12 +179,8 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
             switch (checkoutFacade.UndoFileCheckout(doc.Id))
             {
                 case CheckoutFacadeResultEnum.Ok:
-                    // The local counter never goes below zero. A success while it is already 0
-                    // throws instead.
-                    if (checkoutedDocumentsCount > 0)
-                        checkoutedDocumentsCount--;
-                    else
-                        throw new Exception("Count of checked out documents can not be less than 0.");
+                    // The count is recounted: the undone checkout may be another administrator's.
+                    UpdateCheckedOutDocumentsCount();
                     break;
                 case CheckoutFacadeResultEnum.SafeFailure:
                     // If the document can no longer be loaded, the reason stays empty and the
