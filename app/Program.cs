@@ -20,8 +20,8 @@ namespace Cyvevia.Bureau.DocumentManagerApp
 {
     /// <summary>
     /// The start: the host's part of the program. It builds the container the way the host
-    /// program does and shows the folder tree, the document list and the checkout panel of the
-    /// client whose id is its first argument.
+    /// program does and shows the folder tree, the checkout folder setting, the document list
+    /// and the checkout panel of the client whose id is its first argument.
     /// </summary>
     public static class Program
     {
@@ -62,20 +62,22 @@ namespace Cyvevia.Bureau.DocumentManagerApp
             };
             list.RefreshFolders += (s, e) => tree.Refresh(list.DocumentNodeObjectB.Value);
 
+            var application = new Application();
+            tree.Refresh();
             var grid = new Grid();
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(300) });
             grid.ColumnDefinitions.Add(new ColumnDefinition());
+            var side = new DockPanel();
+            var settingsView = new ConfigureCheckoutSettingsView { DataContext = container.Resolve<IConfigureCheckoutSettingsVM>() };
+            DockPanel.SetDock(settingsView, Dock.Bottom);
+            side.Children.Add(settingsView);
+            side.Children.Add(new DocumentFolderTreeView { DataContext = tree });
             var listView = new DocumentManagerView { DataContext = list };
             Grid.SetColumn(listView, 1);
-            grid.Children.Add(new DocumentFolderTreeView { DataContext = tree });
+            grid.Children.Add(side);
             grid.Children.Add(listView);
             var window = new Window { Title = list.Client.PersonFullNameWithCompanyFallback, Width = 1200, Height = 800, Content = grid };
-            var application = new Application();
-            window.Loaded += (s, e) =>
-            {
-                tree.Refresh();
-                _ = list.DocumentsValidationAsync(clientId);
-            };
+            window.Loaded += (s, e) => _ = list.DocumentsValidationAsync(clientId);
             application.Run(window);
         }
     }
