@@ -94,17 +94,18 @@ namespace ProfessionalLinkService
         }
 
         /// <summary>
-        /// One entry per folder and file below the template folder. A folder's FileName is its name; a file's is its
-        /// name without the extension, which goes to Extension (with its dot). Entries directly in the template
-        /// folder have ParentFolder Guid.Empty.
+        /// One entry for the template folder itself, the one root (ParentFolder Guid.Empty), and one per folder and
+        /// file below it. A folder's FileName is its name; a file's is its name without the extension, which goes to
+        /// Extension (with its dot).
         /// </summary>
         private object[] ListTemplates()
         {
-            return new DirectoryInfo(folder).EnumerateFileSystemInfos("*", SearchOption.AllDirectories)
+            var root = new DirectoryInfo(folder);
+            return new FileSystemInfo[] { root }.Concat(root.EnumerateFileSystemInfos("*", SearchOption.AllDirectories))
                 .Select(info => new
                 {
                     Id = IdOf(info.FullName),
-                    ParentFolder = IdOf(Path.GetDirectoryName(info.FullName)),
+                    ParentFolder = info == root ? Guid.Empty : IdOf(Path.GetDirectoryName(info.FullName)),
                     Folder = info is DirectoryInfo,
                     FileName = info is DirectoryInfo ? info.Name : Path.GetFileNameWithoutExtension(info.Name),
                     Extension = info is DirectoryInfo ? null : info.Extension,
@@ -116,23 +117,18 @@ namespace ProfessionalLinkService
         }
 
         /// <summary>
-        /// The path below the template folder, with '/' between its parts.
+        /// The path below the template folder, with '/' between its parts; empty for the template folder.
         /// </summary>
         private string RelativePath(string fullPath)
         {
-            return fullPath.Substring(folder.Length + 1).Replace(Path.DirectorySeparatorChar, '/');
+            return fullPath.Substring(Math.Min(folder.Length + 1, fullPath.Length)).Replace(Path.DirectorySeparatorChar, '/');
         }
 
         /// <summary>
-        /// An id made from the entry's relative path, so it stays the same from call to call; the template folder
-        /// itself is Guid.Empty.
+        /// An id made from the entry's relative path, so it stays the same from call to call.
         /// </summary>
         private Guid IdOf(string fullPath)
         {
-            if (fullPath == folder)
-            {
-                return Guid.Empty;
-            }
             using (var md5 = MD5.Create())
             {
                 return new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(RelativePath(fullPath))));

@@ -32,6 +32,9 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.Model
             Assert.Equal(new[] { "Letters", "Offer" }, tree.Children.Select(x => x.FileName));
             Assert.Equal(new[] { "Tax form 2023", "Tax form 2024" }, tree.Children[0].Children.Single().Children.Select(x => x.FileName));
             Assert.Equal(new[] { "Tax form 2024" }, tree.FindTemplates("2024 FORM").Select(x => x.FileName));
+            var treeOfFolderWithSeparator = OfficeDocumentTreeItem.FromPaths(paths, folder + Path.DirectorySeparatorChar);
+            Assert.Equal(tree.FileName, treeOfFolderWithSeparator.FileName);
+            Assert.Equal(tree.Children.Select(x => x.FullPath), treeOfFolderWithSeparator.Children.Select(x => x.FullPath));
         }
     }
 }

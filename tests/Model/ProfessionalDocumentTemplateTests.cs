@@ -62,20 +62,21 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.Model
         }
 
         [Fact]
-        public async Task GetTreeGivesTheServedFoldersSortedByName()
+        public async Task GetTreeGivesTheTemplateFolderAsTheOneRootWithItsEntriesSortedByName()
         {
             var tree = await container.Resolve<IProfessionalDocumentTreeService>().GetTree();
 
-            Assert.Equal(new[] { "Audit plan", "Letters" }, tree.Select(x => x.Current.FileName));
-            Assert.Equal(new[] { "Alpha Letter", "Sub", "zeta letter" }, tree[1].Children.Select(x => x.Current.FileName));
-            Assert.Null(tree[1].Children[1].Children);
+            Assert.Equal(Path.GetFileName(templates), tree.Single().Current.FileName);
+            Assert.Equal(new[] { "Audit plan", "Letters" }, tree[0].Children.Select(x => x.Current.FileName));
+            Assert.Equal(new[] { "Alpha Letter", "Sub", "zeta letter" }, tree[0].Children[1].Children.Select(x => x.Current.FileName));
+            Assert.Null(tree[0].Children[1].Children[1].Children);
         }
 
         [Fact]
         public async Task SaveTemplateDownloadsTheFileForTheClientsFolder()
         {
             var service = container.Resolve<IProfessionalDocumentTreeService>();
-            var alpha = (await service.GetTree())[1].Children[0].Current;
+            var alpha = (await service.GetTree())[0].Children[1].Children[0].Current;
 
             var paths = await service.SaveTemplate(alpha, new DocumentNode { ClientFk = 12, Path = @"12\Archive" });
 
@@ -91,7 +92,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.Model
             var node = new DocumentNode { ClientFk = 12, Path = @"12\Archive" };
             var escaping = new ProfessionalTemplateTreeItem { FileName = Path.Combine("..", "..", "Audit plan"), Extension = ".docx", FilePath = "Audit plan.docx" };
 
-            await Assert.ThrowsAsync<ArgumentException>(() => service.SaveTemplate(tree[1].Current, node));
+            await Assert.ThrowsAsync<ArgumentException>(() => service.SaveTemplate(tree[0].Children[1].Current, node));
             await Assert.ThrowsAsync<ArgumentException>(() => service.SaveTemplate(escaping, node));
             Assert.False(File.Exists(Path.Combine(SystemManager.RootFolderPathForDocumentManager, "Audit plan.docx")));
         }

@@ -38,11 +38,13 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Impl
         /// </summary>
         public static OfficeDocumentTreeItem FromPaths(IEnumerable<string> documentPaths, string rootFolder)
         {
-            var root = new OfficeDocumentTreeItem { FullPath = rootFolder, IsFolder = true };
+            // The folder as GetDirectoryName gives it (no trailing separator but on a drive's root),
+            // so a setting that ends with a separator gives the same tree.
+            var root = new OfficeDocumentTreeItem { FullPath = Path.GetDirectoryName(Path.Combine(rootFolder, "_")), IsFolder = true };
             foreach (var path in documentPaths)
             {
                 var folder = root;
-                var relativeFolder = Path.GetDirectoryName(path).Substring(rootFolder.Length);
+                var relativeFolder = Path.GetDirectoryName(path).Substring(root.FullPath.Length);
                 foreach (var name in relativeFolder.Split(new[] { '\\', '/' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     var child = folder.Children.Find(x => x.IsFolder && x.FileName == name);
