@@ -491,9 +491,9 @@ public class DocumentManagerVM : ViewModelBase, IDocumentManagerVM, IClientHolde
             }
             else
             {
-                // In flat mode the node set is every node whose path starts with the current node
-                // path, so it includes the node itself and all its descendants.
-                var documentNodes = client.DocumentNodes.Where(d => d.Path.StartsWith(DocumentNodeObjectB.Value.Path)).ToList();
+                // In flat mode the node set is the current node and every node below it; a sibling
+                // whose name only begins with the current one (2024 Moms beside 2024) is left out.
+                var documentNodes = client.DocumentNodes.Where(d => d.Path == DocumentNodeObjectB.Value.Path || d.Path.StartsWith(DocumentNodeObjectB.Value.Path + Path.DirectorySeparatorChar)).ToList();
                 documents = GetFilesInNodes(documentNodes);
             }
 
@@ -1608,14 +1608,14 @@ public class DocumentManagerVM : ViewModelBase, IDocumentManagerVM, IClientHolde
     }
     
     /// <summary>
-    /// Resolves a fresh validator, replaces the invalid document list for the client under the
-    /// current folder path, and updates the warning button and tooltip.
+    /// Resolves a fresh validator, replaces the invalid document list from the client's whole
+    /// document folder, and updates the warning button and tooltip.
     /// </summary>
     public async Task DocumentsValidationAsync(int clientId)
     {
         DocValidatorVMB.Value = configurator.Resolve<IDocValidatorVM>();
 
-        invalidDocumentsList = await DocValidatorVMB.Value.GetInvalidDocumentsListAsync(clientId, FolderNodePathB.Value);
+        invalidDocumentsList = await DocValidatorVMB.Value.GetInvalidDocumentsListAsync(clientId, Path.Combine(RootFolderPathForDocumentManager, clientId.ToString()));
 
         UpdateValidationState();
     }
