@@ -44,6 +44,7 @@ namespace Microsoft.Office.Interop.Word
             ref object option14, ref object option15, ref object option16);
         void Close(ref object saveChanges, ref object option2, ref object option3);
         void Close();
+        void Save();
     }
 
     /// <summary>

@@ -82,6 +82,8 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.Model
 
             Assert.Equal("alpha", File.ReadAllText(paths.Item1));
             Assert.Equal(Path.Combine(SystemManager.RootFolderPathForDocumentManager, "12", "Archive", "Alpha Letter.xlsx"), paths.Item2);
+            File.Delete(Path.Combine(templates, "Letters", "Alpha Letter.xlsx"));
+            Assert.Null(await service.SaveTemplate(alpha, new DocumentNode { ClientFk = 12, Path = @"12\Archive" }));
         }
 
         [Fact]

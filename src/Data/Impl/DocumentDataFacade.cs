@@ -66,7 +66,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Data.Impl
             }
 
             // SingleOrDefault throws if two of the client's nodes have the same path.
-            return Context.DocumentNodes.SingleOrDefault(x => x.ClientFk == clientId && x.Path.Equals(path, StringComparison.CurrentCultureIgnoreCase));
+            return Context.DocumentNodes.SingleOrDefault(x => x.ClientFk == clientId && x.Path.ToLower() == path.ToLower());
         }
 
         public void SaveDocumentNode(DocumentNode documentNode)

@@ -61,7 +61,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Module.Impl
             {
                 // ToLower makes the match case-insensitive, so ".DOCX" is handled like ".docx". A
                 // path with no '.' makes LastIndexOf return -1, and Substring then throws
-                // ArgumentOutOfRangeException, which this catch does not handle.
+                // ArgumentOutOfRangeException, which is rethrown after the wait cursor is finished.
                 string extension = documentFilePath.Substring(documentFilePath.LastIndexOf('.')).ToLower();
                 switch (extension)
                 {
@@ -96,6 +96,11 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Module.Impl
                 }
                 DialogService.DialogProvider.MessageBox.Ok.Show(ResourcesDocumentManagerModule.An_Error_Occurred_While_Processing_Template_Document_Please_Try_Again, "", DialogServiceIconEnum.Error);
                 return false;
+            }
+            catch (Exception)
+            {
+                WaitCursor.Instance.Finished(guidQ);
+                throw;
             }
         }
 
@@ -216,13 +221,15 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Module.Impl
                     }
                 }
                 doc = wordApp.ActiveDocument;
+                doc.Save();
                 doc.Close();
             }
             finally
             {
                 {
                     // Runs even when a replacement throws, so no hidden Word instance is left
-                    // behind. Quitting with false discards any unsaved changes.
+                    // behind. The document is saved above; quitting with false discards the
+                    // changes of a failed run.
                     var doNotSaveChanges = false;
                     wordApp.Application.Quit(doNotSaveChanges, missingValue, missingValue);
                     ReleaseObject(wordApp);
@@ -242,10 +249,11 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Module.Impl
                 excelApp.DisplayAlerts = false;
 
                 Excel.Workbooks wbs = excelApp.Workbooks;
-                Excel.Workbook wd = wbs.Open(excelDocumentFilePath, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
+                Excel.Workbook wd = null;
                 Excel.Worksheet sheetFrom;
                 try
                 {
+                    wd = wbs.Open(excelDocumentFilePath, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
                     foreach (object o in wd.Worksheets)
                     {
                         if (o is Excel.Worksheet)

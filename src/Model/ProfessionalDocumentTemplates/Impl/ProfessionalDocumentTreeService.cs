@@ -121,7 +121,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Professional
 
         /// <summary>
         /// Downloads the template into the system temp folder and returns (temp path, destination
-        /// path); nothing is written to the destination here.
+        /// path), or null when the download fails; nothing is written to the destination here.
         /// </summary>
         public async Task<Tuple<string, string>> SaveTemplate(ProfessionalTemplateTreeItem template, DocumentNode documentNode)
         {
@@ -149,6 +149,10 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Professional
 
             // Null when the download fails, since the facade swallows errors.
             var stream = await _professionalLinkFacade.GetFileStream(template.FilePath);
+            if (stream == null)
+            {
+                return null;
+            }
 
             var tempFolder = System.IO.Path.GetTempPath();
             // A fresh GUID name avoids collisions between concurrent saves in the shared temp
@@ -160,9 +164,11 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Professional
                 throw new ArgumentException("node");
             }
 
-            var fileStream = File.Create(tempFileName);
-            await stream.CopyToAsync(fileStream);
-            fileStream.Close();
+            using (stream)
+            using (var fileStream = File.Create(tempFileName))
+            {
+                await stream.CopyToAsync(fileStream);
+            }
 
             return new Tuple<string, string>(tempFileName, destinationPath);
         }

@@ -30,9 +30,8 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Professional
 
         public Task<Stream> GetFileStream(string filePath) {
             string request = "api/ProfessionalLink/DownloadFile/?Identification={0}&FilePath={1}";
-            // filePath is inserted without URL encoding, so characters such as '&' or '#' in it
-            // would change the query.
-            string apiUrl = string.Format(request, _id, filePath);
+            // filePath is URL encoded, so characters such as '&' or '#' in it stay in the value.
+            string apiUrl = string.Format(request, _id, Uri.EscapeDataString(filePath));
 
             return this.SendRequest<Stream>(apiUrl);
         }

@@ -48,10 +48,6 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks.Impl
                     return false;
                 }
 
-                // The record is deleted before the file. If the file delete then fails, the record
-                // is already gone while the file remains on disk.
-                documentDataFacade.DeleteDocument(selectedDocument.Id);
-
                 // A file already missing from disk is not an error; removing the record is enough.
                 if (File.Exists(filePath))
                 {
@@ -59,6 +55,10 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks.Impl
                     FileHelper.RemoveReadOnlyFlag(filePath);
                     File.Delete(filePath);
                 }
+
+                // The record is deleted after the file, so a file that could not be deleted keeps
+                // its record.
+                documentDataFacade.DeleteDocument(selectedDocument.Id);
                 
                 
 

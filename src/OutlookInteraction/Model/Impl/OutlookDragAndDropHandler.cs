@@ -140,7 +140,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.OutlookInteraction
 			// returned.
 			if (stg.tymed != TYMED.TYMED_ISTREAM)
 			{
-				System.Runtime.InteropServices.Marshal.Release(stg.unionmember);
+				ReleaseStgMedium(ref stg);
 				return null;
 			}
 			IStream istream = null;
@@ -163,5 +163,8 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.OutlookInteraction
 			}
 			return fileData;
 		}
+
+		[System.Runtime.InteropServices.DllImport("ole32.dll")]
+		private static extern void ReleaseStgMedium(ref STGMEDIUM pmedium);
 	}
 }
