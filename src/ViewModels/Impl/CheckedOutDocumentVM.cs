@@ -85,6 +85,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
             {
                 isFileSplited = value;
                 RaisePropertyChanged(() => IsFileSplited);
+                RaisePropertyChanged(() => Status);
             }
         }
 
@@ -98,6 +99,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
             {
                 isFileExist = value;
                 RaisePropertyChanged(() => IsFileExist);
+                RaisePropertyChanged(() => Status);
             }
         }
 

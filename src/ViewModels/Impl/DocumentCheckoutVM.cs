@@ -61,12 +61,15 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
                                     IDocumentFolderDbFacade documentFolderDbFacade,
                                     ICheckoutFacade checkoutFacade)
         {
-            // UndoCheckoutCmd and the visibility property are created before the feature check, so
-            // they exist even when check-in/check-out is hidden.
+            // The configurator, the application services, UndoCheckoutCmd and the visibility
+            // property are set before the feature check, so they exist even when check-in/check-out
+            // is hidden and Client can still be assigned.
+            this.setupConfigurator = setupConfigurator;
+            this.appServices = appServices;
             UndoCheckoutCmd = setupConfigurator.CreateCommand<Document>(UndoCheckout, CanUndoCheckout);
             CheckInCheckOutVisibleB = setupConfigurator.Create<Visibility>();
             // When the setting hides check-in/check-out, the constructor stops here and every
-            // later field, command and bound property stays null. RefreshState checks for null for
+            // other field, command and bound property stays null. RefreshState checks for null for
             // this reason.
             if (!ClientModuleVersionSettings.ShowCheckInCheckOutDocument)
             {
@@ -77,8 +80,6 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
             {
                 CheckInCheckOutVisibleB.Value = Visibility.Visible;
             }
-            this.setupConfigurator = setupConfigurator;
-            this.appServices = appServices;
             this.documentFolderDbFacade = documentFolderDbFacade;
             documentDataFacade = setupConfigurator.Resolve<IDocumentDataFacade>();
             this.checkoutFacade = checkoutFacade;
@@ -97,15 +98,14 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
 
         /// <summary>
         /// Counts the documents the logged-in user has checked out for the current Client. It is 0
-        /// when the user is not an administrator. Client must be set whenever an administrator
-        /// record is found, because Client.Id is read.
+        /// when the user is not an administrator or no Client is set.
         /// </summary>
         public void UpdateCheckedOutDocumentsCount()
         {
             using (IBureauDbContext ctx = setupConfigurator.Resolve<IBureauDbContext>())
             {
                 var queriedAdmin = ctx.Administrators.FirstOrDefault(x=>x.Id == appServices.LoggedInUserId);
-                checkoutedDocumentsCount = queriedAdmin != null ? queriedAdmin
+                checkoutedDocumentsCount = queriedAdmin != null && Client != null ? queriedAdmin
                     .CheckedOutDocuments.Count(x => x.ClientFk == Client.Id) : 0;
             }
         }
@@ -216,8 +216,8 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
             checkoutFacade.CheckoutFiles(documentsPendingCheckout.ToList(),Client,out successfulyCheckedOutDocumentsId,
                 out unhandledDocumentsIds,out inUseDocumentsIds);
             // Example: 5 pending ids with one id in each of the three out lists. The count first
-            // rises by 5, then the block below takes off 2, giving a net gain of 3. Ids in the
-            // in-use list stay counted.
+            // rises by 5, then the block below takes off the 3 that were not checked out, giving a
+            // net gain of 2.
             checkoutedDocumentsCount += documentsPendingCheckout.Count;
             // The pending list is emptied whatever the outcome, before any message is shown.
             documentsPendingCheckout.Clear();
@@ -226,7 +226,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
             // The message appears only when at least one out list is non-empty.
             if (successfulyCheckedOutDocumentsId.Any() || unhandledDocumentsIds.Any() || inUseDocumentsIds.Any())
             {
-                checkoutedDocumentsCount -= successfulyCheckedOutDocumentsId.Count + unhandledDocumentsIds.Count;
+                checkoutedDocumentsCount -= successfulyCheckedOutDocumentsId.Count + unhandledDocumentsIds.Count + inUseDocumentsIds.Count;
                 var errorLog = new StringBuilder();
                 foreach (int id in successfulyCheckedOutDocumentsId)
                 {

@@ -793,7 +793,8 @@ public class DocumentManagerVM : ViewModelBase, IDocumentManagerVM, IClientHolde
             if (isConnectedToDigitalSignatureCaseFile)
             {
                 var caseFileId = selectedDocument.DigitalSignatureDocument1.First().CaseFileFk;
-                digitalSignatureCaseFile = configurator.Resolve<IBureauDbContext>().DigitalSignatureCaseFiles.FirstOrDefault(x => x.Id == caseFileId);
+                using var context = configurator.Resolve<IBureauDbContext>();
+                digitalSignatureCaseFile = context.DigitalSignatureCaseFiles.FirstOrDefault(x => x.Id == caseFileId);
             }
 
             if (digitalSignatureCaseFile != null)
@@ -1050,8 +1051,8 @@ public class DocumentManagerVM : ViewModelBase, IDocumentManagerVM, IClientHolde
 
         var documents = GetSelectedDocuments();
 
-        // A document with a digital signature stops the loop with an error. Documents before it
-        // have already been copied, and the list is still refreshed.
+        // A document with a digital signature or without its file stops the loop. Documents before
+        // it have already been copied, and the list is still refreshed.
         foreach (var doc in documents)
         {
             if (doc.DigitalSignatureDocuments.Any())
@@ -1064,7 +1065,7 @@ public class DocumentManagerVM : ViewModelBase, IDocumentManagerVM, IClientHolde
 
             if (!CheckIfPhysicalFileExists(doc))
             {
-                return;
+                break;
             }
 
             task.Do(doc, appServices.ActiveAdministratorId.Value, Convert.ToInt32(UniqueClientIdentifierB.Value));
@@ -1452,18 +1453,18 @@ public class DocumentManagerVM : ViewModelBase, IDocumentManagerVM, IClientHolde
     private void SendManyDocumentsByMail()
     {
         // Documents with missing files are removed from a copy of the list, not from
-        // SelectedDocumentsToSendEmail. The emptiness check and the send below still use the full
-        // collection.
-        CheckIfPhysicalFilesExists(SelectedDocumentsToSendEmail.ToList());
+        // SelectedDocumentsToSendEmail. The emptiness check and the send below use that copy.
+        var documents = SelectedDocumentsToSendEmail.ToList();
+        CheckIfPhysicalFilesExists(documents);
 
-        if (!SelectedDocumentsToSendEmail.Any())
+        if (!documents.Any())
         {
             DialogProvider.MessageBox.Ok.Show(ResourcesDocumentManagerModule.There_Are_No_Attachments, ResourcesDocumentManagerModule.Send_Attachments + ".",
                                               DialogServiceIconEnum.Warning);
             return;
         }
 
-        var isSentSuccessfully = SendDocumentsByMail(SelectedDocumentsToSendEmail.ToList());
+        var isSentSuccessfully = SendDocumentsByMail(documents);
 
         if (isSentSuccessfully)
         {

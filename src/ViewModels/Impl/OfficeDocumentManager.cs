@@ -61,9 +61,10 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
         }
         public bool NewExcelWorkbookFromTemplate(OfficeDocumentTypeEnum officeDocumentType, string newFileName, string templateFile)
         {
+            Microsoft.Office.Interop.Excel.Application excelApplication = null;
             try
             {
-                Microsoft.Office.Interop.Excel.Application excelApplication = (CYVEVIA.Excel.Application)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                excelApplication = (CYVEVIA.Excel.Application)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
                  Microsoft.Office.Interop.Excel.Workbook workbook = null;
                  // The template is opened read-only, so the template file itself is not changed.
                  // Only the copy saved under newFileName is written.
@@ -82,12 +83,14 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
                 workbook.Close(true, missingValue, missingValue);
                 excelApplication.Quit();
                 ReleaseObject(excelApplication);
+                excelApplication = null;
                 // Started only after Excel has quit and been released, so the file is opened by
                 // the shell rather than by the hidden instance.
                 Process.Start(path);
             }
             catch (Exception e)
             {
+                QuitExcel(excelApplication);
                 DialogProvider.MessageBox.Ok.Show(e.Message, ResourcesDocumentManagerModule.Create_New_Excel_Template, DialogServiceIconEnum.Error);
                 return false;
             }
@@ -100,9 +103,10 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
         private bool LaunchNewExcel(string filename)
         {
             string path;
+            CYVEVIA.Excel.Application excelApplication = null;
             try
             {
-                CYVEVIA.Excel.Application excelApplication = (CYVEVIA.Excel.Application)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                excelApplication = (CYVEVIA.Excel.Application)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
 
                 CYVEVIA.Excel.Workbook workbook = null;
 
@@ -144,16 +148,28 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
                 });
 
                 ReleaseObject(excelApplication);
+                excelApplication = null;
                 Process.Start(path);
             }
             catch (Exception e)
             {
                 Log.Warn(e);
+                QuitExcel(excelApplication);
                 DialogProvider.MessageBox.Ok.Show(e.Message, ResourcesDocumentManagerModule.Open_New_Excel, DialogServiceIconEnum.Error);
                 return false;
             }
 
             return true;
+        }
+        /// <summary>
+        /// After a failed step: quits and releases the hidden Excel instance, if one is still held.
+        /// </summary>
+        private static void QuitExcel(CYVEVIA.Excel.Application excelApplication)
+        {
+            if (excelApplication == null) return;
+            excelApplication.DisplayAlerts = false;
+            excelApplication.Quit();
+            ReleaseObject(excelApplication);
         }
         private bool NewMicrosoftExcelWorkbook(string filename)
         {
@@ -184,9 +200,14 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
             Dialog dialog = wordApplication.Dialogs[Microsoft.Office.Interop.Word.WdWordDialog.wdDialogFileNew];
             int dialogResult = dialog.Show();
 
-            // Returns false before anything is saved when the dialog is not confirmed.
+            // Returns false before anything is saved when the dialog is not confirmed, after
+            // quitting Word.
             if (dialogResult != UserPressedOkInWordNewDialog)
+            {
+                QuitWord(wordApplication);
+                ReleaseObject(wordApplication);
                 return false;
+            }
 
             wordApplication.Visible = true;
             wordApplication.ActiveDocument.SaveAs(ref filename, ref missingValue,
@@ -260,10 +281,8 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
             });
         }
         /// <summary>
-        /// Makes up to three attempts, sleeping 500 ms after each failure with that one HResult,
-        /// about 1.5 s in the worst case. Any other exception propagates at once. After the third
-        /// retryable failure it returns default(T), which is null for references, instead of
-        /// throwing.
+        /// Makes up to three attempts, sleeping 500 ms after each of the first two failures with
+        /// that one HResult. Any other exception, and the third busy failure, propagates.
         /// </summary>
         private static T ComSafeCall<T>(Func<T> action)
         {
@@ -276,7 +295,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
                 }
                 catch(COMException cex)
                 {
-                    if (cex.HResult == unchecked((int)0x800AC472))
+                    if (cex.HResult == unchecked((int)0x800AC472) && tries > 1)
                     {
                         Thread.Sleep(500);
                     }

@@ -140,9 +140,15 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
 
             var waitCursor = WaitCursor.Instance.StartTracking(null, null);
 
-            var nameChanged = ChangeDocumentName();
-
-            WaitCursor.Instance.Finished(waitCursor);
+            bool nameChanged;
+            try
+            {
+                nameChanged = ChangeDocumentName();
+            }
+            finally
+            {
+                WaitCursor.Instance.Finished(waitCursor);
+            }
 
 
 			if (nameChanged)
