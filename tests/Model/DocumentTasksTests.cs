@@ -9,6 +9,7 @@ using Cyvevia.Bureau.Data.Entities.Impl;
 using Cyvevia.Bureau.Data.Services;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Properties;
 using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.Model.Tasks;
+using Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels;
 using Unity;
 using Xunit;
 
@@ -147,6 +148,25 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.Model
             container.Resolve<IBackUpNjFileTask>().Do(path);
 
             Assert.Equal("Skatt 2023.njd", File.ReadAllText(Path.Combine(archiveFolder, "Skatt 2023.~nj")));
+        }
+
+        /// <summary>
+        /// The template chooser of a new Excel workbook lists the folder's Excel files; a folder it could not make
+        /// lists nothing after the message.
+        /// </summary>
+        [Fact]
+        public void TheExcelTemplateChooserListsTheFoldersWorkbooks()
+        {
+            WriteFile(Path.Combine(archiveFolder, "Budget.xlsx"));
+            WriteFile(Path.Combine(archiveFolder, "notes.txt"));
+            var chooser = container.Resolve<IExcelTemplateChooserVM>();
+
+            chooser.ExcelTemplatePathB.Value = archiveFolder;
+            Assert.Equal(new[] { "Budget.xlsx" }, chooser.AvailableExcelTemplatesB.Value);
+
+            chooser.ExcelTemplatePathB.Value = Path.Combine(archiveFolder, "notes.txt", "Templates");
+            Assert.Empty(chooser.AvailableExcelTemplatesB.Value);
+            Assert.Single(shown);
         }
 
         /// <summary>

@@ -122,6 +122,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Tests.ViewModels
             Assert.Equal(new[] { gone.Id }, invalid.Select(x => x.Id));
             var row = new DocumentModel { DocumentObject = invalid[0] };
             vm.DocumentsListB.Value.Add(row);
+            Assert.False(((DocValidatorVM)vm).ChangeParentDocumentNodeCommand.CanExecute(null));
             vm.SelectedDocumentItemB.Value = row;
             ((DocValidatorVM)vm).DeleteFileCommand.Execute(null);
             Assert.Empty(vm.DocumentsListB.Value);

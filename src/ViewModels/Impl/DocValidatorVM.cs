@@ -46,7 +46,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
         {
             this.configurator = configurator;
             DeleteFileCommand = configurator.CreateCommand(DeleteFileCommandExecute);
-            ChangeParentDocumentNodeCommand = configurator.CreateCommand(ChangeParentDocumentNode);
+            ChangeParentDocumentNodeCommand = configurator.CreateCommand(ChangeParentDocumentNode, () => SelectedDocumentItemB.Value != null);
             RenameDocument = configurator.CreateCommand(RenameDocumentExecute, RenameDocumentCanExecute);
             OpenFileDialogCommand = configurator.CreateCommand(OpenFileDialogCommandExecute);
             SelectedDocumentItemB = configurator.Create<DocumentModel>();
@@ -211,7 +211,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
         }
 
         /// <summary>
-        /// Precondition: a row is selected.
+        /// Enabled only while a row is selected.
         /// </summary>
         private void ChangeParentDocumentNode()
         {

@@ -91,9 +91,9 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
             ShowSelectedFolderTemplateNameB = configurator.Create<Visibility>();
             ShowSelectedFolderTemplateNameB.Value = ShowManageFolderTemplateB.Value;
             SelectedFolderTreeViewItemB = configurator.Create<IFolderTreeViewItemVM>();
-            // Selecting an item programmatically pushes its path and node into the current values
-            // and raises TreeViewNodeIsSelectedChanged. This is the same work SelectedNode_Event
-            // does for a click on a node.
+            // Selecting an item, programmatically or by a click on a node (SelectedNode_Event),
+            // pushes its path and node into the current values and raises
+            // TreeViewNodeIsSelectedChanged.
             SelectedFolderTreeViewItemB.After = (IFolderTreeViewItemVM o) => AfterSelectedFolderTreeViewItem();
         }
 
@@ -294,12 +294,11 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
         /// </summary>
         void SelectedNode_Event(object sender, EventArgs e)
         {
+            // Setting the selection runs AfterSelectedFolderTreeViewItem, which raises
+            // TreeViewNodeIsSelectedChanged once.
             SelectedFolderTreeViewItemB.Value = sender as IFolderTreeViewItemVM;
             CurrentPathB.Value = SelectedFolderTreeViewItemB.Value.FullPathB.Value;
             CurrentDocumentNodeB.Value = SelectedFolderTreeViewItemB.Value.SelectedDocumentNodeB.Value;
-
-            if (_treeViewNodeIsSelectedChanged != null)
-                _treeViewNodeIsSelectedChanged(this, new Base.Services.TreeView.Model.TreeViewIsSelectedEventArg(SelectedFolderTreeViewItemB.Value.FullPathB.Value, SelectedFolderTreeViewItemB.Value.SelectedDocumentNodeB.Value));
         }
 
         #region GetFolder
@@ -635,7 +634,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
         public bool RenameFolderCommandCanExecute()
         {
             if (!CanChange()) return false;
-            if (UniqueClientIdentifierB != null && SelectedFolderTreeViewItemB.Value.SelectedDocumentNodeB != null && UniqueClientIdentifierB.Value != null && SelectedFolderTreeViewItemB.Value.SelectedDocumentNodeB.Value != null)
+            if (UniqueClientIdentifierB != null && SelectedFolderTreeViewItemB.Value?.SelectedDocumentNodeB != null && UniqueClientIdentifierB.Value != null && SelectedFolderTreeViewItemB.Value.SelectedDocumentNodeB.Value != null)
             {
                 if (SelectedFolderTreeViewItemB.Value.SelectedDocumentNodeB.Value.IsSystemDefined || SelectedFolderTreeViewItemB.Value.SelectedDocumentNodeB.Value.IsFolderTemplate)
                     return false;
@@ -768,7 +767,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
         private bool ConnectToTemplateCommandCanExecute()
         {
             if (!CanChange()) return false;
-            if (UniqueClientIdentifierB != null && CurrentDocumentNodeB != null && UniqueClientIdentifierB.Value != null && SelectedFolderTreeViewItemB.Value.SelectedDocumentNodeB.Value != null)
+            if (UniqueClientIdentifierB != null && CurrentDocumentNodeB != null && UniqueClientIdentifierB.Value != null && SelectedFolderTreeViewItemB.Value?.SelectedDocumentNodeB.Value != null)
             {
                 if (SelectedFolderTreeViewItemB.Value.SelectedDocumentNodeB.Value.IsSystemDefined || SelectedFolderTreeViewItemB.Value.SelectedDocumentNodeB.Value.IsFolderTemplate)
                     return false;
@@ -811,7 +810,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
         /// </summary>
         private bool DisconnectFromTemplateCommandCanExecute()
         {
-            if (UniqueClientIdentifierB != null && SelectedFolderTreeViewItemB.Value.SelectedDocumentNodeB != null && UniqueClientIdentifierB.Value != null && SelectedFolderTreeViewItemB.Value.SelectedDocumentNodeB.Value != null)
+            if (UniqueClientIdentifierB != null && SelectedFolderTreeViewItemB.Value?.SelectedDocumentNodeB != null && UniqueClientIdentifierB.Value != null && SelectedFolderTreeViewItemB.Value.SelectedDocumentNodeB.Value != null)
             {
                 if (SelectedFolderTreeViewItemB.Value.SelectedDocumentNodeB.Value.IsSystemDefined || !SelectedFolderTreeViewItemB.Value.SelectedDocumentNodeB.Value.IsFolderTemplate)
                     return false;

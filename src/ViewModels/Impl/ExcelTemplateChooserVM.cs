@@ -78,11 +78,12 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
         /// <summary>
         /// Lists bare file names only, so callers must combine a selected entry with
         /// ExcelTemplatePathB to reach the file. The pattern "*.xl*" matches any extension starting
-        /// with xl, such as .xls, .xlsx or .xltx.
+        /// with xl, such as .xls, .xlsx or .xltx. A path that is not set or not a folder lists nothing.
         /// </summary>
         private void PopulateTemplates()
         {
             AvailableExcelTemplatesB.Value.Clear();
+            if (!Directory.Exists(ExcelTemplatePathB.Value)) return;
 
             string[] files = Directory.GetFiles(ExcelTemplatePathB.Value, "*.xl*");
             foreach (string file in files)
@@ -92,7 +93,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
         }
         private void BrowseExcelTemplateFolderCommandExecute()
         {
-            FolderBrowserDialog dlg = new FolderBrowserDialog();
+            using FolderBrowserDialog dlg = new FolderBrowserDialog();
 
             var result = dlg.ShowDialog();
             if (result == DialogResult.OK)

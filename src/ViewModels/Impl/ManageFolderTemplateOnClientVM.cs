@@ -99,9 +99,14 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
             // afterwards.
             var id = WaitCursor.Instance.StartTracking();
 
-            ApplyFoldeTemplaterOnClient();
-
-            WaitCursor.Instance.Finished(id);
+            try
+            {
+                ApplyFoldeTemplaterOnClient();
+            }
+            finally
+            {
+                WaitCursor.Instance.Finished(id);
+            }
 
             SaveClicked = true;
 

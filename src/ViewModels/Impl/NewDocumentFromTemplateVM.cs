@@ -375,11 +375,11 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
 
 		/// <summary>
 		/// Returns null when the input is valid, otherwise the first error message. The file name
-		/// is checked first, then the template; the existence check runs only after both pass.
+		/// is checked first, then the template, then the folder; the existence check runs last.
 		/// </summary>
 		private string Validate()
 		{
-			var folderPath = DirTreeViewVMB.Value.SelectedFolderTreeViewItemB.Value != null ? DirTreeViewVMB.Value.SelectedFolderTreeViewItemB.Value.FullPathB.Value : null;
+			var folderPath = DirTreeViewVMB.Value?.SelectedFolderTreeViewItemB.Value != null ? DirTreeViewVMB.Value.SelectedFolderTreeViewItemB.Value.FullPathB.Value : null;
 			
 			string errorMessage;
 			if (!configurator.Resolve<IValidateFolderOrFileNameTask>().ValidateFileName(FileName, folderPath,out errorMessage))
@@ -390,6 +390,11 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
 			if (string.IsNullOrEmpty(TemplatePath))
 			{
 				return CyveviaResources.Please_Select_A_Document_Template;
+			}
+
+			if (folderPath == null)
+			{
+				return CyveviaResources.Select_Folder;
 			}
 
 			string path = Path.GetFullPath(folderPath + Path.DirectorySeparatorChar + FileName);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data.Entity;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -42,6 +43,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
         private readonly IClientDataFacade _clientDataFacade;
         private readonly IBureauDbContext _bureauDbContext;
         private readonly IWorkYearDbFacade _workYearDbFacade;
+        private int lastRefresh;
 
         #endregion
 
@@ -246,7 +248,7 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
             {
                 RefreshFolderTreeView();
 
-                var clientFiscalYears = ClientB.Value.FiscalYears.OrderByDescending(x => x.StartDate).ToList();
+                var clientFiscalYears = ClientB.Value?.FiscalYears.OrderByDescending(x => x.StartDate).ToList() ?? new List<FiscalYear>();
                 FiscalYearsB.Value = new ObservableCollection<FiscalYear>(clientFiscalYears);
                 // Falls back to the item with the latest start date when no year matches the
                 // work-year setting.
@@ -284,10 +286,13 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
             viewModel.ShowSelectedNameB.Value = false;
 
             // In tree view the search text is not passed; null is sent instead.
+            var refresh = Interlocked.Increment(ref lastRefresh);
             await viewModel.Refresh(null, ListViewFlag.Value ? SearchString.Value : null);
             // The new view model is published only after Refresh completes, so bindings never see
-            // a half-loaded tree.
-            ProfessionalDocumentTemplateTreeViewVMB.Value = viewModel;
+            // a half-loaded tree, and only by the latest refresh, so an older one finishing later
+            // does not show stale results.
+            if (refresh == lastRefresh)
+                ProfessionalDocumentTemplateTreeViewVMB.Value = viewModel;
         }
 
         private string Validate()

@@ -310,17 +310,12 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
         private void SelectedNode_Event(object sender, EventArgs e)
         {
             // The sender must be a tree item view model; any other sender makes the cast give
-            // null, and the next line throws.
+            // null, and the next line throws. Setting the selection runs
+            // AfterSelectedFolderTreeViewItem, which raises TreeViewNodeIsSelectedChanged once.
             SelectedFolderTreeViewItemB.Value = sender as IProfessionalDocumentTemplateTreeViewItemVM;
 
             CurrentPathB.Value = SelectedFolderTreeViewItemB.Value.FullPathB.Value;
             CurrentDocumentNodeB.Value = SelectedFolderTreeViewItemB.Value.SelectedDocumentNodeB.Value;
-
-            if (TreeViewNodeIsSelectedChanged != null)
-            {
-                TreeViewNodeIsSelectedChanged(this,
-                    new ProfessionalDocumentTreeViewIsSelectedEventArg(SelectedFolderTreeViewItemB.Value.FullPathB.Value, SelectedFolderTreeViewItemB.Value.SelectedDocumentNodeB.Value));
-            }
         }
     }
 }

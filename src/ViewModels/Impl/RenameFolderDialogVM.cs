@@ -137,9 +137,15 @@ namespace Cyvevia.Bureau.Modules.DocumentManagerModule.Source.ViewModels.Impl
 
             var waitCursor = WaitCursor.Instance.StartTracking(null, null);
 
-            var nameChanged = ChangeFolderName();
-
-            WaitCursor.Instance.Finished(waitCursor);
+            bool nameChanged;
+            try
+            {
+                nameChanged = ChangeFolderName();
+            }
+            finally
+            {
+                WaitCursor.Instance.Finished(waitCursor);
+            }
 
 			if (nameChanged)
 			{
